@@ -201,12 +201,12 @@ using UnityEngine;
 		switch( touch.phase ){
 			case TouchPhase.Began:
 				//add the colliders to the list for when they end the touch
-				onTouchBeganColliders.Add( touch, GetCollider( touch.position ) ); 
+				onTouchBeganColliders.Add( touch.fingerId, GetCollider( touch.position ) ); 
 				
 				//if there's a collider on the position touched
-				if( (Collider)onTouchBeganColliders[touch] != null &&
-					OnInputDownBehaviours.ContainsKey( (Collider)onTouchBeganColliders[touch] ) )
-					ExecuteMethods( OnInputDownBehaviours[(Collider)onTouchBeganColliders[touch]], ON_INPUT_DOWN );
+				if( (Collider)onTouchBeganColliders[touch.fingerId] != null &&
+					OnInputDownBehaviours.ContainsKey( (Collider)onTouchBeganColliders[touch.fingerId] ) )
+					ExecuteMethods( OnInputDownBehaviours[(Collider)onTouchBeganColliders[touch.fingerId]], ON_INPUT_DOWN );
 				break;
 			case TouchPhase.Canceled:
 				EndTouch( touch );
