@@ -351,8 +351,8 @@ public class NivelController : MonoBehaviour {
 	void PonerRecordJabones(int record){
 		
 		// Level 1 needs one extra tank left for each soap.
-		if((tanques >= record && GameController.instance.nivelEscogido!=1)
-			|| (tanques >= record+1 && GameController.instance.nivelEscogido==1)){
+		if(record <= jabones.Length && ((tanques >= record && GameController.instance.nivelEscogido!=1)
+			|| (tanques >= record+1 && GameController.instance.nivelEscogido==1))){
 			jabones[record-1].SetActive(true);
 			AudioSource.PlayClipAtPoint(soapSound, Vector3.zero);
 			
