@@ -1,0 +1,140 @@
+using System;
+using BrireTix.Fluvio;
+using BrireTix.Fluvio.Emitters;
+using UnityEngine;
+using Xunit;
+
+// The fluid library's core, run as a scene holds it: a Fluid, a child stream emitter that finds
+// its fluid upwards, and colliders whose objects count the messages they get.
+public class FluidTests
+{
+	public class Counter : MonoBehaviour
+	{
+		public int collisions;
+		public int triggers;
+
+		void OnCollisionEnter(Collision collision) { collisions++; }
+
+		void OnTriggerEnter(Collider other) { triggers++; }
+	}
+
+	static Fluid fluid;
+	static FluidStreamEmitter emitter;
+
+	// An XY fluid at the origin; its emitter shoots particles from one point with a force.
+	static void Load(Vector3 at, Vector3 force, int maxParticles, Action build = null)
+	{
+		Engine.Reset();
+		Engine.RegisterScene("fluid", () =>
+		{
+			fluid = new GameObject("Fluid").AddComponent<Fluid>();
+			fluid.dimensions = FluidAxes.XY;
+			var child = new GameObject("Emitter");
+			child.transform.parent = fluid.transform;
+			child.transform.position = at;
+			emitter = child.AddComponent<FluidStreamEmitter>();
+			emitter.radius = 0;
+			emitter.position = -force.normalized;
+			emitter.endPosition = Vector3.zero;
+			emitter.forceMultiplier = force.magnitude;
+			if (build != null) build();
+		});
+		Engine.LoadLevel("fluid");
+		// In play mode a new maxParticles is pending until the fluid's next step applies it.
+		emitter.maxParticles = maxParticles;
+	}
+
+	static Counter Sphere(Vector3 at, float radius, bool trigger)
+	{
+		var go = new GameObject("Sphere");
+		go.transform.position = at;
+		var sphere = go.AddComponent<SphereCollider>();
+		sphere.radius = radius;
+		sphere.isTrigger = trigger;
+		return go.AddComponent<Counter>();
+	}
+
+	static FluidParticle[] Particles()
+	{
+		FluidParticle[] particles = null;
+		fluid.GetParticles(ref particles);
+		return particles;
+	}
+
+	[Fact]
+	public void EmitsUpToMaxParticlesThatFallUnderGravity()
+	{
+		Load(new Vector3(0, 5, 0), new Vector3(600, 0, 0), 5);
+		Engine.Run(1f);
+
+		Assert.Equal(5, emitter.particleCount);
+		Assert.Equal(5, fluid.activeParticleCount);
+		Assert.Equal(5, Particles().Length);
+		foreach (var particle in Particles()) Assert.True(particle.position.y < 4f, "y " + particle.position.y);
+	}
+
+	[Fact]
+	public void ParticlesDespawnAtTheEndOfTheirLife()
+	{
+		Load(Vector3.zero, new Vector3(600, 0, 0), 3);
+		emitter.emission = 3;
+		emitter.particleLife = 0.5f;
+		Engine.Run(0.25f);
+		Assert.Equal(3, emitter.particleCount);
+
+		emitter.emit = false;
+		Engine.Run(0.5f);
+		Assert.Equal(0, emitter.particleCount);
+		Assert.Equal(0, fluid.activeParticleCount);
+	}
+
+	[Fact]
+	public void ParticlesCloserThanTheSmoothingDistanceArePushedApart()
+	{
+		Load(Vector3.zero, Vector3.zero, 2);
+		emitter.emit = false;
+		emitter.EmitOne(new Vector3(0, 0, 0), Vector3.zero);
+		emitter.EmitOne(new Vector3(0.6f * fluid.smoothingDistance, 0, 0), Vector3.zero);
+		float before = Vector3.Distance(Particles()[0].position, Particles()[1].position);
+
+		for (int i = 0; i < 10; i++) Engine.Frame();
+
+		float after = Vector3.Distance(Particles()[0].position, Particles()[1].position);
+		Assert.True(after > before * 1.3f, before + " -> " + after);
+	}
+
+	[Fact]
+	public void ASolidSphereStopsParticlesAndGetsOnCollisionEnter()
+	{
+		Counter sphere = null;
+		Load(new Vector3(0, 2.5f, 0), new Vector3(0, -300, 0), 4, () => sphere = Sphere(Vector3.zero, 1f, false));
+		Engine.Run(1.5f);
+
+		Assert.True(sphere.collisions > 0);
+		Assert.Equal(4, Particles().Length);
+		foreach (var particle in Particles()) Assert.True(particle.position.magnitude > 0.99f, "r " + particle.position.magnitude);
+	}
+
+	[Fact]
+	public void ATriggerGetsOnTriggerEnterOncePerParticle()
+	{
+		Counter trigger = null;
+		Load(new Vector3(0, 3, 0), new Vector3(0, -600, 0), 4, () => trigger = Sphere(Vector3.zero, 1f, true));
+		Engine.Run(2f);
+
+		Assert.Equal(4, trigger.triggers);
+		Assert.Equal(0, trigger.collisions);
+		foreach (var particle in Particles()) Assert.True(particle.position.y < -1f, "passed through: y " + particle.position.y);
+	}
+
+	[Fact]
+	public void OneShotOnMaxTurnsEmitOffAtTheCap()
+	{
+		Load(Vector3.zero, new Vector3(600, 0, 0), 3);
+		emitter.oneShotOnMax = true;
+		Engine.Run(0.5f);
+
+		Assert.False(emitter.emit);
+		Assert.Equal(3, emitter.particleCount);
+	}
+}

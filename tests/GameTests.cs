@@ -1,0 +1,162 @@
+using UnityEngine;
+using Xunit;
+using Estado = NivelController.EstadoCamara;
+
+// GameController, MovimientosCamara, TimerScript, the panel buttons and DisplayInputsManager's touch
+// tables, each in a small scene holding what the code looks up.
+public class GameTests {
+	const int GUI = 8;
+
+	static Camera Camara() {
+		return Build.Camera("Main Camera", new Vector3(0, 0, -10), 5, -1, "MainCamera");
+	}
+
+	static void Tap(Vector3 world) {
+		Vector3 p = Camera.main.WorldToScreenPoint(world);
+		Engine.PointerDown(p.x, p.y);
+		Engine.Frame();
+		Engine.Frame();
+		Engine.PointerUp(p.x, p.y);
+		Engine.Frame();
+	}
+
+	// A level as NivelController finds it: the end panel Cuadrox with its texts, soaps and buttons,
+	// the instructions with `cerrar`, a 12-second timer and the main camera with MovimientosCamara.
+	static void Nivel(int n) {
+		Engine.Reset();
+		for (int i = 1; i <= 6; i++) Engine.RegisterScene("Nivel-" + i, () => {
+			Build.Obj("GameController", Vector3.zero).AddComponent<GameController>();
+			Camara().gameObject.AddComponent<MovimientosCamara>();
+			Build.Obj("Timer", Vector3.zero).AddComponent<TimerScript>().tiempoParaTerminar = 12;
+			GameObject cuadro = Build.Obj("Cuadrox", Vector3.zero);
+			Build.Text("Bonusx", "", Vector3.zero, cuadro.transform);
+			Build.Text("Puntosx", "", Vector3.zero, cuadro.transform);
+			NivelController nivel = Build.Obj("NivelController", Vector3.zero).AddComponent<NivelController>();
+			nivel.cuadro = cuadro;
+			nivel.ganaste = Build.Obj("ganaste", Vector3.zero, cuadro.transform);
+			nivel.perdiste = Build.Obj("perdiste", Vector3.zero, cuadro.transform);
+			for (int j = 0; j < 3; j++) {
+				nivel.jabones[j] = Build.Obj("jabon" + j, Vector3.zero, cuadro.transform);
+				nivel.jabones[j].SetActive(false);
+			}
+			nivel.atras = Boton("atras", -2, cuadro);
+			nivel.reload = Boton("reload", 0, cuadro);
+			nivel.adelante = Boton("adelante", 2, cuadro);
+			nivel.cuadroInstrucciones = Build.Obj("cuadroInstrucciones", Vector3.zero);
+			nivel.cuadroInstrucciones.AddComponent<Animation>().clip = new AnimationClip("Instrucciones");
+			nivel.cerrar = Build.Quad("cerrar", new Vector3(4, -3, 0), 1.5f, 1, nivel.cuadroInstrucciones.transform).GetComponent<Renderer>();
+			nivel.cerrar.GetComponent<Collider>().enabled = false;
+			nivel.cuadroInstrucciones.SetActive(false);
+			nivel.textoPuntos = Build.Text("textoPuntos", "0", Vector3.zero);
+			nivel.cartuchos = Build.Obj("cartuchos", Vector3.zero);
+			nivel.pointsSound = nivel.soapSound = Build.Clip("sonido");
+		});
+		Engine.LoadLevel("Nivel-" + n);
+	}
+
+	static Renderer Boton(string name, float x, GameObject cuadro) {
+		GameObject boton = Build.Quad(name, new Vector3(x, -3, 0), 1.5f, 1, cuadro.transform);
+		boton.GetComponent<Collider>().enabled = false;
+		boton.AddComponent<BotonPanel>();
+		return boton.GetComponent<Renderer>();
+	}
+
+	// Level 2 won with two tanks left: its four kills, then the count of tanks, time and soaps.
+	static void GanarNivel2() {
+		Nivel(2);
+		NivelController.instance.tanques = NivelController.instance.tanquesActuales = 2;
+		NivelController.instance.bacteriasMuertas = 4;
+		Engine.Run(10);
+	}
+
+	[Fact]
+	public void TapOnAnUnlockedLevelButtonLoadsThatLevel() {
+		Engine.Reset();
+		Engine.DefineLayer(GUI, "GUI");
+		PlayerPrefs.SetInt("UltimoNivel", 1);
+		Engine.RegisterScene("Niveles", () => {
+			Build.Obj("GameController", Vector3.zero).AddComponent<GameController>();
+			Camara();
+			Build.Obj("InputsManager", Vector3.zero).AddComponent<DisplayInputsManager>();
+			for (int i = 1; i <= 3; i++) {
+				GameObject boton = Build.Quad("Nivel" + i, new Vector3(3 * i - 6, 0, 0), 2, 2, null, GUI);
+				boton.GetComponent<Collider>().enabled = false;
+				boton.AddComponent<ActivarMenus>();
+			}
+		});
+		Engine.RegisterScene("Nivel-2", () => { });
+		Engine.LoadLevel("Niveles");
+		Engine.Frame();
+		Tap(new Vector3(3, 0, 0));
+		Assert.Equal("Niveles", Application.loadedLevelName);
+		Tap(Vector3.zero);
+		Assert.Equal("Nivel-2", Application.loadedLevelName);
+		Assert.Equal(2, GameController.instance.nivelEscogido);
+	}
+
+	[Fact]
+	public void AWinScoresTanksAndTheTimeLeftAndAdelanteLoadsTheNextLevel() {
+		GanarNivel2();
+		TimerScript reloj = (TimerScript)Object.FindObjectOfType(typeof(TimerScript));
+		Assert.InRange(reloj.tiempo, 12 - 151 / 60f, 12 - 149 / 60f);
+		int bonus = Mathf.FloorToInt(reloj.tiempo * 1000 / 12);
+		Assert.Equal("Bonus: " + bonus, GameObject.Find("Bonusx").GetComponent<TextMesh>().text);
+		Assert.Equal(2000 + bonus, PlayerPrefs.GetInt(GameController.instance.SCORE_NIV + 2));
+		Tap(new Vector3(2, -3, 0));
+		Assert.Equal("Nivel-3", Application.loadedLevelName);
+		Assert.Equal(3, GameController.instance.nivelEscogido);
+	}
+
+	[Fact]
+	public void AMiniGameEndedAfterALevelWinLoadsTheLevelAfterIt() {
+		GanarNivel2();
+		Engine.RegisterScene("Aritmetica", () => Build.Obj("Aritmetica", Vector3.zero).AddComponent<Aritmetica>().enabled = false);
+		Engine.LoadLevel("Aritmetica");
+		GameObject.Find("Aritmetica").SendMessage("FinDelJuego");
+		Engine.Frame();
+		Assert.Equal("Nivel-3", Application.loadedLevelName);
+		Assert.Equal(3, GameController.instance.nivelEscogido);
+	}
+
+	[Fact]
+	public void CameraShowsTheInstructionsUntilCerrarThenWaitsAndReturns() {
+		Nivel(2);
+		NivelController nivel = NivelController.instance;
+		Engine.Frame();
+		Engine.Frame();
+		Assert.Equal(Estado.INSTRUCCIONES, nivel.estadoCamara);
+		Tap(new Vector3(4, -3, 0));
+		Assert.Equal(Estado.LISTO, nivel.estadoCamara);
+		Assert.False(nivel.cuadroInstrucciones.activeSelf);
+
+		Transform camara = Camera.main.transform;
+		camara.position = new Vector3(5, 0, -10);
+		MovimientosCamara.tiempoDeEspera = 3;
+		nivel.estadoCamara = Estado.ESPERANDO;
+		Engine.Frame();
+		Engine.Frame();
+		Assert.Equal(Estado.ESPERANDO, nivel.estadoCamara);
+		Engine.Frame();
+		Assert.Equal(Estado.REGRESANDO, nivel.estadoCamara);
+		Engine.Run(2);
+		Assert.Equal(Estado.LISTO, nivel.estadoCamara);
+		Assert.Equal(new Vector3(0, 0, -10), camara.position);
+	}
+
+	[Fact]
+	public void TwoIdenticalTapsBothReachTheButton() {
+		Engine.Reset();
+		Engine.DefineLayer(GUI, "GUI");
+		Engine.RegisterScene("Niveles", () => {
+			Camara();
+			Build.Obj("InputsManager", Vector3.zero).AddComponent<DisplayInputsManager>();
+			Build.Quad("Musica", Vector3.zero, 2, 2, null, GUI).AddComponent<MusicPlayer>();
+		});
+		Engine.LoadLevel("Niveles");
+		AudioSource musica = GameObject.Find("Musica").GetComponent<AudioSource>();
+		Tap(Vector3.zero);
+		Assert.Equal(0, musica.volume);
+		Tap(Vector3.zero);
+		Assert.Equal(1, musica.volume);
+	}
+}

@@ -1,0 +1,55 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The soap-cannon level played through the example's scenes as a person types it: the captain is
+// pressed, the aim moved to a screen point, the shot released, and the level waited out.
+public class LevelTests {
+	// Five tanks: each shot is aimed at the screen point, then waited out until the camera is back.
+	static string[] Disparo(int x, int y) {
+		return new[] { "press capitan", "move " + x + " " + y, "release " + x + " " + y, "wait 6" };
+	}
+
+	static int Lines(string log, string line) {
+		return log.Split('\n').Count(l => l.Trim() == line);
+	}
+
+	[Fact]
+	public void WonLevelOneSavesScoreSoapsAndUnlocksTheNextLevel() {
+		string[] lineas = new[] { "tap Nivel1", "wait 0.2", "tap cerrar" }
+			.Concat(Disparo(299, 269)).Concat(Disparo(302, 328))
+			.Concat(new[] { "wait 12", "tap atras", "wait 0.2" }).ToArray();
+		string log = Host.Play("Niveles", lineas);
+		GameController juego = GameController.instance;
+
+		Assert.Contains("level: Nivel-1", log);
+		Assert.Equal(5, Lines(log, "sound: bacteria_muere"));
+		Assert.Contains("Mostrar dialogo Ganar", log);
+		// Three tanks left: 3000 points, the time bonus on top, and two soaps on level 1.
+		Assert.InRange(PlayerPrefs.GetInt(juego.SCORE_NIV + "1"), 3001, 3999);
+		Assert.Equal(2, Lines(log, "sound: jabon"));
+		Assert.Equal("200000", PlayerPrefs.GetString(juego.ESTRELLAS_POR_NIVEL));
+		Assert.Equal(1, PlayerPrefs.GetInt(juego.NIVEL_MAX));
+		Assert.Contains("feed: Capitan Escudo", log);
+
+		Assert.Equal("Niveles", Application.loadedLevelName);
+		Assert.True(GameObject.Find("Nivel2").GetComponent<Collider>().enabled);
+		Assert.False(GameObject.Find("Nivel3").GetComponent<Collider>().enabled);
+		Assert.Equal(new[] { true, true, false }, GameObject.Find("Nivel1").GetComponent<ActivarMenus>().jabones.Select(j => j.activeSelf));
+	}
+
+	[Fact]
+	public void LostLevelLaughsAndReloadsTheSameLevel() {
+		string[] lineas = new[] { "wait 0.2", "tap cerrar" }
+			.Concat(Enumerable.Range(0, 5).SelectMany(i => Disparo(242, 179)))
+			.Concat(new[] { "wait 6", "show perdiste", "tap reload" }).ToArray();
+		string log = Host.Play("Nivel-3", lineas);
+
+		Assert.DoesNotContain("sound: bacteria_muere", log);
+		Assert.Contains("perdiste: active True", log);
+		Assert.Equal(1, Lines(log, "sound: bacteria_risa"));
+		Assert.DoesNotContain("Mostrar dialogo Ganar", log);
+		Assert.Equal(0, PlayerPrefs.GetInt(GameController.instance.NIVEL_MAX));
+		Assert.Equal(2, Lines(log, "level: Nivel-3"));
+	}
+}

@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The four mini-games played through the example's scenes: the answer is read from what the scene
+// shows (the components' fields), then tapped.
+public class MiniGameTests {
+	// Runs more command lines on the scene that Host.Play left, returning what they print.
+	static string Run(params string[] lines) {
+		TextWriter stdout = Console.Out;
+		StringWriter captured = new StringWriter();
+		Console.SetOut(captured);
+		try {
+			foreach (string line in lines) Host.Execute(line);
+		} finally {
+			Console.SetOut(stdout);
+		}
+		return captured.ToString();
+	}
+
+	static int Lines(string log, string line) {
+		return log.Split('\n').Count(l => l.Trim() == line);
+	}
+
+	static T Find<T>(string name) where T : Component {
+		return GameObject.Find(name).GetComponent<T>();
+	}
+
+	// The sum of the two hands: each shows its count minus one as its frame.
+	static int Suma() {
+		return Find<AtlasController>("mano1").myValue + Find<AtlasController>("mano2").myValue + 2;
+	}
+
+	[Fact]
+	public void AritmeticaTwoRightSumsLoadTheNextLevel() {
+		string log = Host.Play("Aritmetica", "seed 1", "wait 7");
+		log += Run("tap numero" + Suma(), "wait 13");
+		log += Run("tap numero" + Suma(), "wait 12");
+		Assert.Equal(2, Lines(log, "Es la correcta"));
+		Assert.Contains("sound: victoria", log);
+		Assert.Contains("level: Nivel-1", log);
+	}
+
+	[Fact]
+	public void AritmeticaWrongTileScoldsAndTakesAnotherTry() {
+		Host.Play("Aritmetica", "seed 2", "wait 7");
+		int suma = Suma();
+		string log = Run("tap numero" + (suma == 2 ? 3 : suma - 1), "wait 2");
+		Assert.Contains("Es incorrecta", log);
+		Assert.Contains("sound: incorrecto", log);
+		log = Run("tap numero" + suma);
+		Assert.Contains("Es la correcta", log);
+	}
+
+	[Fact]
+	public void MemoriaTwoBoardsOfPairsLoadTheNextLevel() {
+		string log = Host.Play("Memoria", "seed 3", "wait 11");
+		for (int tablero = 0; tablero < 2; tablero++) {
+			int[] caras = Enumerable.Range(0, 6).Select(i => Find<AtlasController>("ficha" + i).myValue).ToArray();
+			foreach (int i in Enumerable.Range(0, 6).OrderBy(i => caras[i]))
+				log += Run("tap ficha" + i);
+			log += Run("wait 18");
+		}
+		Assert.Equal(4, Lines(log, "sound: pareja"));
+		Assert.Contains("level: Nivel-1", log);
+	}
+
+	[Fact]
+	public void VisualTwoRightGermsLoadTheNextLevel() {
+		string log = Host.Play("Visual", "seed 4", "wait 3");
+		log += Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 5");
+		log += Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 13");
+		Assert.Equal(2, Lines(log, "Correcto"));
+		Assert.Contains("level: Nivel-1", log);
+	}
+
+	[Fact]
+	public void LenguajeTwoRightNumbersLoadTheNextLevel() {
+		string log = Host.Play("Lenguaje", "seed 5", "wait 10");
+		log += Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 12");
+		log += Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 13");
+		Assert.Equal(2, Lines(log, "Correcto"));
+		Assert.Contains("level: Nivel-1", log);
+	}
+
+	[Fact]
+	public void MenuButtonLoadsMemoria() {
+		string log = Host.Play("Menu", "wait 0.1", "gui", "tap 512 309");
+		Assert.Contains("Button \"Aritmetica\"", log);
+		Assert.Contains("level: Memoria", log);
+	}
+}
