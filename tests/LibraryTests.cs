@@ -10,19 +10,6 @@ using BrireTix.Fluvio.Plugins;
 // The library examples (Fluido, Dialogos, PowerUps) played through the example's scenes, and the
 // rules they rest on.
 public class LibraryTests {
-	// Runs more command lines on the scene that Host.Play left, returning what they print.
-	static string Run(params string[] lines) {
-		TextWriter stdout = Console.Out;
-		StringWriter captured = new StringWriter();
-		Console.SetOut(captured);
-		try {
-			foreach (string line in lines) Host.Execute(line);
-		} finally {
-			Console.SetOut(stdout);
-		}
-		return captured.ToString();
-	}
-
 	static T Find<T>(string name) where T : Component {
 		return GameObject.Find(name).GetComponent<T>();
 	}
@@ -45,7 +32,7 @@ public class LibraryTests {
 		Emitted("EmisorRafaga", d => d.magnitude <= 1.001f);
 		Emitted("EmisorChorro", d => (d - new Vector3(-1, 0.5f, 0)).magnitude <= 0.201f);
 
-		log += Run("wait 1.6");
+		log += Host.Run("wait 1.6");
 		foreach (string name in new string[] { "AtractorCubo", "AtractorLinea", "AtractorMalla", "AtractorVoxel" })
 			Assert.True(Find<FluidAttractor>(name).particleCount > 0, name);
 		Assert.True(Find<FluidVoxelAttractor>("AtractorVoxel").GetVoxelCount() > 0);
@@ -63,7 +50,7 @@ public class LibraryTests {
 		Assert.Null(GameObject.Find("Cargador").GetComponent<BrireTix.Fluvio.Profiles.FluidLoader>());
 
 		// The burst dies on the floor: both sounds fade out and stop.
-		Run("wait 4");
+		Host.Run("wait 4");
 		foreach (string name in new string[] { "SonidoGatillo", "SonidoChoque" }) {
 			Assert.False(Find<AudioSource>(name).isPlaying, name);
 			Assert.Equal(0f, Find<AudioSource>(name).volume);
@@ -79,22 +66,22 @@ public class LibraryTests {
 		Assert.Equal(0.4f, controller.guiGroup.guiColor.a, 3);
 		Assert.True(Find<GUIGroup>("ObjetivoNivel1_Dialog").guiColor.a >= 1f);
 
-		Run("tap 512 228");
+		Host.Run("tap 512 228");
 		Assert.Equal(ControllerState.FADING, controller.state);
 		Assert.False(Find<SimpleDialog>("ObjetivoNivel1_Dialog").active);
 
 		// Once faded out, the pop dialog opens at once, and closes at once on its button.
-		log = Run("wait 1", "gui");
+		log = Host.Run("wait 1", "gui");
 		Assert.Contains("DrawTexture fondo_difuminado", log);
 		Assert.Contains("Button boton_cerrar (412, 500, 200, 80)", log);
 		Assert.Equal(2, controller.guiStack.Count);
 		Assert.Equal(1f, Find<GUIGroup>("Pausa_Dialog").guiColor.a);
 
-		Run("tap 512 228");
+		Host.Run("tap 512 228");
 		Assert.Equal(ControllerState.IDLE, controller.state);
 		Assert.Empty(controller.guiStack);
 		Assert.Equal(0f, controller.guiGroup.guiColor.a);
-		Assert.Empty(Run("wait 0.1", "gui").Trim());
+		Assert.Empty(Host.Run("wait 0.1", "gui").Trim());
 	}
 
 	// The sheet frame (x, y) a quad shows: its first UV is ((x + 128) / 1024, -y / 1024).
@@ -109,18 +96,18 @@ public class LibraryTests {
 		Assert.Equal(new Vector2(256, 0), Frame("PowerUpButton3_Player1"));
 		Assert.Equal(new Vector2(384, 0), Frame("PowerUpButton1_Player2"));
 
-		log += Run("wait 1");
+		log += Host.Run("wait 1");
 		Assert.Contains("AnimateButton EnableButton: available True True True True True True", log);
 		Assert.True(Find<AnimationXMLComponentEnhanced>("PowerUpFX1_Player1").isPlaying);
 
-		log += Run("wait 1");
+		log += Host.Run("wait 1");
 		Assert.Contains("AnimateButton DisableButton: available False False False False False False", log);
 		Assert.False(Find<AnimationXMLComponentEnhanced>("PowerUpFX1_Player1").isPlaying);
 		Assert.Equal(new Vector2(0, 768), Frame("PowerUpFX1_Player1"));
 
-		Run("wait 1");
+		Host.Run("wait 1");
 		Assert.Equal(new Vector2(256, 256), Frame("PowerUpButton3_Player1"));
-		Run("wait 1");
+		Host.Run("wait 1");
 		Assert.Equal(new Vector2(256, 0), Frame("PowerUpButton3_Player1"));
 	}
 

@@ -7,19 +7,6 @@ using Xunit;
 // The four mini-games played through the example's scenes: the answer is read from what the scene
 // shows (the components' fields), then tapped.
 public class MiniGameTests {
-	// Runs more command lines on the scene that Host.Play left, returning what they print.
-	static string Run(params string[] lines) {
-		TextWriter stdout = Console.Out;
-		StringWriter captured = new StringWriter();
-		Console.SetOut(captured);
-		try {
-			foreach (string line in lines) Host.Execute(line);
-		} finally {
-			Console.SetOut(stdout);
-		}
-		return captured.ToString();
-	}
-
 	static int Lines(string log, string line) {
 		return log.Split('\n').Count(l => l.Trim() == line);
 	}
@@ -36,8 +23,8 @@ public class MiniGameTests {
 	[Fact]
 	public void AritmeticaTwoRightSumsLoadTheNextLevel() {
 		string log = Host.Play("Aritmetica", "seed 1", "wait 7");
-		log += Run("tap numero" + Suma(), "wait 13");
-		log += Run("tap numero" + Suma(), "wait 12");
+		log += Host.Run("tap numero" + Suma(), "wait 13");
+		log += Host.Run("tap numero" + Suma(), "wait 12");
 		Assert.Equal(2, Lines(log, "Es la correcta"));
 		Assert.Contains("sound: victoria", log);
 		Assert.Contains("level: Nivel-1", log);
@@ -47,10 +34,10 @@ public class MiniGameTests {
 	public void AritmeticaWrongTileScoldsAndTakesAnotherTry() {
 		Host.Play("Aritmetica", "seed 2", "wait 7");
 		int suma = Suma();
-		string log = Run("tap numero" + (suma == 2 ? 3 : suma - 1), "wait 2");
+		string log = Host.Run("tap numero" + (suma == 2 ? 3 : suma - 1), "wait 2");
 		Assert.Contains("Es incorrecta", log);
 		Assert.Contains("sound: incorrecto", log);
-		log = Run("tap numero" + suma);
+		log = Host.Run("tap numero" + suma);
 		Assert.Contains("Es la correcta", log);
 	}
 
@@ -60,8 +47,8 @@ public class MiniGameTests {
 		for (int tablero = 0; tablero < 2; tablero++) {
 			int[] caras = Enumerable.Range(0, 6).Select(i => Find<AtlasController>("ficha" + i).myValue).ToArray();
 			foreach (int i in Enumerable.Range(0, 6).OrderBy(i => caras[i]))
-				log += Run("tap ficha" + i);
-			log += Run("wait 18");
+				log += Host.Run("tap ficha" + i);
+			log += Host.Run("wait 18");
 		}
 		Assert.Equal(4, Lines(log, "sound: pareja"));
 		Assert.Contains("level: Nivel-1", log);
@@ -70,8 +57,8 @@ public class MiniGameTests {
 	[Fact]
 	public void VisualTwoRightGermsLoadTheNextLevel() {
 		string log = Host.Play("Visual", "seed 4", "wait 3");
-		log += Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 5");
-		log += Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 13");
+		log += Host.Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 5");
+		log += Host.Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 13");
 		Assert.Equal(2, Lines(log, "Correcto"));
 		Assert.Contains("level: Nivel-1", log);
 	}
@@ -79,8 +66,8 @@ public class MiniGameTests {
 	[Fact]
 	public void LenguajeTwoRightNumbersLoadTheNextLevel() {
 		string log = Host.Play("Lenguaje", "seed 5", "wait 10");
-		log += Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 12");
-		log += Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 13");
+		log += Host.Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 12");
+		log += Host.Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 13");
 		Assert.Equal(2, Lines(log, "Correcto"));
 		Assert.Contains("level: Nivel-1", log);
 	}

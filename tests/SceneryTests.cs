@@ -16,15 +16,6 @@ public class SceneryTests {
 		void OnTriggerEnter(Collider other) { frames.Add(Time.frameCount); }
 	}
 
-	static string Run(params string[] lines) {
-		TextWriter stdout = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { foreach (string line in lines) Host.Execute(line); }
-		finally { Console.SetOut(stdout); }
-		return log.ToString();
-	}
-
 	static T Find<T>(string name) where T : Component {
 		return GameObject.Find(name).GetComponent<T>();
 	}
@@ -34,10 +25,10 @@ public class SceneryTests {
 		Host.Play("Nivel-3", "seed 1", "wait 0.2", "tap cerrar");
 		Entradas entradas = GameObject.Find("tuberia").AddComponent<Entradas>();
 		Fluid fluid3 = Find<Fluid>("fluid3");
-		string log = Run("press capitan", "move 349 410", "release 349 410");
+		string log = Host.Run("press capitan", "move 349 410", "release 349 410");
 		int maximo = 0;
 		for (int i = 0; i < 300; i++) {
-			log += Run("wait 0.01");
+			log += Host.Run("wait 0.01");
 			maximo = Math.Max(maximo, fluid3.activeParticleCount);
 		}
 
@@ -66,14 +57,14 @@ public class SceneryTests {
 		Assert.Equal(0.7f, aviso.localScale.x, 1);
 		Assert.Equal(2.4f, salida.position.y, 3);
 
-		Run("wait 1.4");
+		Host.Run("wait 1.4");
 		Assert.InRange(baja.position.y, 5.2f, 5.3f);
 		Assert.Equal(new Vector3(100, 100, 100), brillo.position);
 		Assert.Null(GameObject.Find("tapa"));
 		Assert.True(salida.position.y > 2.5f && salida.position.y < 3.9f);
 		Assert.False(letrero.enabled);
 
-		Run("wait 1.6");
+		Host.Run("wait 1.6");
 		Assert.Equal(3.9f, salida.position.y, 3);
 		Assert.Equal(2.4f, aviso.localScale.x, 1);
 		Assert.True(aviso.GetComponent<Renderer>().sharedMaterial.GetColor("_Color").a <= 0);
@@ -82,10 +73,10 @@ public class SceneryTests {
 		Assert.True(letrero.enabled);
 
 		// The cap's end stopped the burst three seconds on.
-		Run("wait 2");
+		Host.Run("wait 2");
 		Material burst = Find<Renderer>("estallido").material;
 		Texture frame = burst.GetTexture("_MainTex");
-		Run("wait 1");
+		Host.Run("wait 1");
 		Assert.Same(frame, burst.GetTexture("_MainTex"));
 	}
 
@@ -95,7 +86,7 @@ public class SceneryTests {
 		Transform trampolin = GameObject.Find("BacteriaTrampolin").transform;
 		List<float> alturas = new List<float>();
 		for (int i = 0; i < 6; i++) {
-			Run("wait 0.25");
+			Host.Run("wait 0.25");
 			Assert.Equal(0f, trampolin.position.x);
 			Assert.Equal(trampolin.position, GameObject.Find("brilloTrampolin").transform.position);
 			alturas.Add(trampolin.position.y);
@@ -104,24 +95,24 @@ public class SceneryTests {
 
 		Material capitan = Find<Renderer>("capitan").material;
 		Vector2 antes = capitan.GetTextureOffset("_MainTex");
-		Run("press capitan", "move 330 330", "wait 0.1");
+		Host.Run("press capitan", "move 330 330", "wait 0.1");
 		Assert.NotEqual(antes, capitan.GetTextureOffset("_MainTex"));
 
 		Camera gui = Find<Camera>("GUICamera");
 		Camera.main.orthographicSize = 7;
-		Run("wait 0.02");
+		Host.Run("wait 0.02");
 		Assert.Equal(7f, gui.orthographicSize);
 		Assert.Equal(new Vector3(8, 20, -10.5f), gui.transform.position);
 
 		// The sky scaled by the background's size on screen: 34 x 12 units at 76.8 pixels a unit, from the centre.
 		Assert.Equal(3.05f, Find<Transform>("cielo").localScale.x, 2);
-		Run("wait 0.5");
+		Host.Run("wait 0.5");
 		Assert.Equal(1.7f, Find<Transform>("cielo").localScale.y, 2);
 		Assert.Equal("Rotulo_Brillo", Find<Animation>("rotulo").lastPlayed);
 		Camera espejo = Find<Camera>("camaraEspejo");
 		float x = espejo.projectionMatrix[0, 0];
 		Assert.True(espejo.projectionMatrix[1, 1] < 0);
-		Run("wait 0.01");
+		Host.Run("wait 0.01");
 		Assert.Equal(-x, espejo.projectionMatrix[0, 0]);
 		Assert.Null(GameObject.Find("fps"));
 	}
@@ -136,7 +127,7 @@ public class SceneryTests {
 		Assert.Equal(new Vector2(1, 0), GameObject.Find("Fondo").GetComponent<MeshFilter>().mesh.uv[0]);
 		Assert.Equal(new Vector2(0.125f, -0.875f), GameObject.Find("musica").GetComponent<MeshFilter>().mesh.uv[0]);
 
-		log += Run("tap musica", "tap 900 700", "tap Nivel1");
+		log += Host.Run("tap musica", "tap 900 700", "tap Nivel1");
 		Assert.Equal(1f, musica.volume);
 		Assert.Equal(2, log.Split('\n').Count(l => l.Trim() == "sound: click"));
 		Assert.Contains("analytics: Fondo", log);
