@@ -107,6 +107,17 @@ public class GameTests {
 		Assert.Equal(3, GameController.instance.nivelEscogido);
 	}
 
+	// Four tanks left earn the three soaps, and the panel's buttons still come after them.
+	[Fact]
+	public void AWinWithMoreTanksThanSoapsEndsOnThePanel() {
+		Nivel(2);
+		NivelController.instance.tanques = NivelController.instance.tanquesActuales = 4;
+		NivelController.instance.bacteriasMuertas = 4;
+		Engine.Run(14);
+		Assert.Equal("030000", PlayerPrefs.GetString(GameController.instance.ESTRELLAS_POR_NIVEL));
+		Assert.True(NivelController.instance.adelante.enabled);
+	}
+
 	[Fact]
 	public void AMiniGameEndedAfterALevelWinLoadsTheLevelAfterIt() {
 		GanarNivel2();
