@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
 	public enum DepthTextureMode { None = 0, Depth = 1 }
 

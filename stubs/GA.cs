@@ -1,5 +1,4 @@
-// Stands in for the game-analytics service's design events: records and prints each event, sends nothing.
-using System.Collections.Generic;
+// Stands in for the game-analytics service's design events: prints each event, sends nothing.
 
 public static class GA
 {
@@ -7,11 +6,8 @@ public static class GA
 	{
 		public static class Design
 		{
-			public static readonly List<string> events = new List<string>();
-
 			public static void NewEvent(string eventName)
 			{
-				events.Add(eventName);
 				UnityEngine.Debug.Log("analytics: " + eventName);
 			}
 		}

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { }
 
 	public sealed class GUIStyle { }
 
@@ -36,7 +36,7 @@ namespace UnityEngine
 
 		public static void Label(Rect position, Texture image, GUIStyle style = null) { calls.Add("Label " + Name(image)); }
 
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode = ScaleMode.StretchToFill, bool alphaBlend = true, float imageAspect = 0)
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect)
 		{
 			calls.Add("DrawTexture " + Name(image));
 		}

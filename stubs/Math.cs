@@ -10,14 +10,8 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2(0, 0);
-		public static Vector2 one => new Vector2(1, 1);
-		public float magnitude => Mathf.Sqrt(x * x + y * y);
 		public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public override string ToString() => Invariant($"({x:F1}, {y:F1})");
 	}
 
@@ -37,11 +31,9 @@ namespace UnityEngine
 		public static Vector3 left => new Vector3(-1, 0, 0);
 		public static Vector3 right => new Vector3(1, 0, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => Mathf.Sqrt(sqrMagnitude);
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
 		public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -51,11 +43,6 @@ namespace UnityEngine
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z));
 		public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
-		{
-			Vector3 d = target - current; float m = d.magnitude;
-			return m <= maxDelta || m == 0 ? target : current + d / m * maxDelta;
-		}
 		// Critically damped spring (Game Programming Gems 4, 1.10), stepped by the frame's deltaTime.
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
 		{
@@ -101,11 +88,9 @@ namespace UnityEngine
 				else { ex = f.y < 0 ? Mathf.PI / 2 : -Mathf.PI / 2; ey = Mathf.Atan2(-r.z, r.x); ez = 0; }
 				return new Vector3(Deg360(ex), Deg360(ey), Deg360(ez));
 			}
-			set { this = Euler(value); }
 		}
 		static float Deg360(float rad) { float d = rad * Mathf.Rad2Deg % 360f; return d < 0 ? d + 360f : d + 0f; }
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
 		{
 			Vector3 f = forward.normalized;
@@ -130,7 +115,6 @@ namespace UnityEngine
 			Vector3 u = new Vector3(q.x, q.y, q.z), t = 2f * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-		public override string ToString() => Invariant($"({x:F1}, {y:F1}, {z:F1}, {w:F1})");
 	}
 
 	[System.Runtime.CompilerServices.InlineArray(16)] struct Floats16 { float e; }
@@ -205,9 +189,7 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI, Infinity = float.PositiveInfinity, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
-		public static readonly float Epsilon = float.Epsilon;
 		public static float Abs(float f) => Math.Abs(f);
-		public static float Sign(float f) => f >= 0 ? 1 : -1;
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
@@ -223,12 +205,9 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float InverseLerp(float a, float b, float v) => a == b ? 0 : Clamp01((v - a) / (b - a));
 		public static float Round(float f) => (float)Math.Round(f);
-		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
-		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0, length);
 		public static float PingPong(float t, float length) => length - Abs(Repeat(t, length * 2) - length);
-		public static bool Approximately(float a, float b) => Abs(b - a) <= 1e-6f * Max(1, Max(Abs(a), Abs(b)));
 	}
 
 	public struct Color
@@ -241,21 +220,9 @@ namespace UnityEngine
 		public static Color green => new Color(0, 1, 0, 1);
 		public static Color yellow => new Color(1, 0.92f, 0.016f, 1);
 		public static Color cyan => new Color(0, 1, 1, 1);
-		public static Color clear => new Color(0, 0, 0, 0);
-		public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return x + (y - x) * t; }
 		public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
 		public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-		public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
 		public override string ToString() => Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
-	}
-
-	public struct Color32
-	{
-		public byte r, g, b, a;
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		static byte B(float f) => (byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255);
-		public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 	}
 
 	public struct Rect
@@ -274,26 +241,11 @@ namespace UnityEngine
 	{
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size { get => extents * 2; set => extents = value * 0.5f; }
+		public Vector3 size => extents * 2;
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
 		public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-		public bool Intersects(Bounds o) => min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
 		public void Encapsulate(Vector3 p) { Vector3 lo = Vector3.Min(min, p), hi = Vector3.Max(max, p); center = (lo + hi) * 0.5f; extents = (hi - lo) * 0.5f; }
-		// Slab test; distance is where the ray enters the box (0 when it starts inside).
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			float near = 0, far = float.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				float o = ray.origin[i], d = ray.direction[i], lo = min[i], hi = max[i];
-				if (Mathf.Abs(d) < 1e-12f) { if (o < lo || o > hi) { distance = 0; return false; } continue; }
-				float t1 = (lo - o) / d, t2 = (hi - o) / d;
-				near = Mathf.Max(near, Mathf.Min(t1, t2)); far = Mathf.Min(far, Mathf.Max(t1, t2));
-			}
-			distance = near;
-			return near <= far;
-		}
 		public override string ToString() => Invariant($"Center: {center}, Extents: {extents}");
 	}
 
@@ -301,25 +253,15 @@ namespace UnityEngine
 	{
 		public Vector3 normal;
 		public float distance;
-		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
 		public Plane(Vector3 inNormal, float d) { normal = inNormal.normalized; distance = d; }
 		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(normal, p) + distance;
-		public bool Raycast(Ray ray, out float enter)
-		{
-			float v = Vector3.Dot(ray.direction, normal);
-			if (Mathf.Abs(v) < 1e-12f) { enter = 0; return false; }
-			enter = -GetDistanceToPoint(ray.origin) / v;
-			return enter > 0;
-		}
 	}
 
 	public struct Ray
 	{
-		Vector3 dir;
 		public Vector3 origin;
-		public Vector3 direction { get => dir; set => dir = value.normalized; }
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
-		public Vector3 GetPoint(float distance) => origin + dir * distance;
+		public Vector3 direction { get; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 
 	public struct RaycastHit
@@ -337,10 +279,9 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) => m.value;
 		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		public static int NameToLayer(string name) => string.IsNullOrEmpty(name) ? -1 : Array.IndexOf(layerNames, name);
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? layerNames[layer] ?? "" : "";
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { PingPong = 4 }
 
 	public struct Keyframe
 	{
@@ -348,26 +289,21 @@ namespace UnityEngine
 		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
-	// Keys joined by straight lines (no tangents); outside the keys' span the wrap modes apply.
+	// Keys joined by straight lines (no tangents); outside the keys' span the end key's value holds, unless the wrap mode is PingPong.
 	public sealed class AnimationCurve
 	{
 		readonly System.Collections.Generic.List<Keyframe> points = new System.Collections.Generic.List<Keyframe>();
 		public WrapMode preWrapMode, postWrapMode;
-		public AnimationCurve(params Keyframe[] keys) { foreach (var k in keys) AddKey(k.time, k.value); }
-		public int AddKey(float time, float value)
+		public AnimationCurve(params Keyframe[] keys)
 		{
-			int i = points.FindIndex(k => k.time > time);
-			if (i < 0) i = points.Count;
-			points.Insert(i, new Keyframe(time, value));
-			return i;
+			foreach (var k in keys) { int i = points.FindIndex(p => p.time > k.time); points.Insert(i < 0 ? points.Count : i, k); }
 		}
 		public float Evaluate(float t)
 		{
 			if (points.Count == 0) return 0;
 			float t0 = points[0].time, len = points[points.Count - 1].time - t0;
 			WrapMode mode = t < t0 ? preWrapMode : postWrapMode;
-			if (len > 0 && mode == WrapMode.Loop) t = t0 + Mathf.Repeat(t - t0, len);
-			else if (len > 0 && mode == WrapMode.PingPong) t = t0 + Mathf.PingPong(t - t0, len);
+			if (len > 0 && mode == WrapMode.PingPong) t = t0 + Mathf.PingPong(t - t0, len);
 			int n = points.FindIndex(k => k.time >= t);
 			if (n <= 0) return points[n < 0 ? points.Count - 1 : 0].value;
 			Keyframe a = points[n - 1], b = points[n];

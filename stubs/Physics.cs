@@ -8,9 +8,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 
-		// World-space box around the collider.
-		public abstract Bounds bounds { get; }
-
 		// The nearest hit on this collider of a ray with a unit direction, within maxDistance.
 		internal abstract bool Cast(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hit);
 	}
@@ -31,8 +28,6 @@ namespace UnityEngine
 				return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
 			}
 		}
-
-		public override Bounds bounds { get { return new Bounds(worldCenter, Vector3.one * (2 * worldRadius)); } }
 
 		// A ray starting inside the sphere does not hit it.
 		internal override bool Cast(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hit)
@@ -71,11 +66,6 @@ namespace UnityEngine
 			set { m_SharedMesh = value; }
 		}
 
-		public override Bounds bounds
-		{
-			get { return sharedMesh != null ? Renderer.WorldBounds(sharedMesh.bounds, transform) : new Bounds(transform.position, Vector3.zero); }
-		}
-
 		internal override bool Cast(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
@@ -109,17 +99,9 @@ namespace UnityEngine
 
 	public class Collision
 	{
-		public Collision(Collider collider, Vector3 relativeVelocity)
-		{
-			this.collider = collider;
-			this.relativeVelocity = relativeVelocity;
-		}
-
-		public Collider collider { get; private set; }
+		public Collision(Collider collider, Vector3 relativeVelocity) { this.relativeVelocity = relativeVelocity; }
 
 		public Vector3 relativeVelocity { get; private set; }
-
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 	}
 
 	// Queries hit enabled colliders of active objects, triggers included, on the layers of the mask.
@@ -141,19 +123,9 @@ namespace UnityEngine
 		}
 
 		// One hit per collider, nearest first.
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Hits(ray.origin, ray.direction, distance, layerMask).ToArray();
-		}
-
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Hits(origin, direction, distance, layerMask).ToArray();
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask);
 		}
 
 		static List<RaycastHit> Hits(Vector3 origin, Vector3 direction, float distance, int layerMask)

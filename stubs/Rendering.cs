@@ -89,11 +89,6 @@ namespace UnityEngine
 				if (m_Material != null && m_Material.owner != this) m_Material = new Material(m_Material) { name = m_Material.name + " (Instance)", owner = this };
 				return m_Material;
 			}
-			set
-			{
-				m_Material = value;
-				if (value != null) value.owner = this;
-			}
 		}
 
 		// The MeshFilter's mesh bounds in world space; without a mesh, a point at the position.
@@ -148,10 +143,6 @@ namespace UnityEngine
 			m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-
 		public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
 
 		// White until set.
@@ -204,12 +195,12 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		public int width { get; set; }
+		public int width { get; }
 
-		public int height { get; set; }
+		public int height { get; }
 	}
 
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1 }
+	public enum RenderTextureFormat { Depth = 1 }
 
 	public sealed class RenderTexture : Texture
 	{
@@ -257,7 +248,7 @@ namespace UnityEngine
 		public Color startColor = Color.white;
 		public List<Vector3> emitted = new List<Vector3>(); // the position of each particle emitted
 
-		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { emitted.Add(position); }
+		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color) { emitted.Add(position); }
 	}
 
 	// Draw calls only count what would have been drawn.

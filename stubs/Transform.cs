@@ -32,12 +32,6 @@ namespace UnityEngine
 			get { return m_Parent != null ? Vector3.Scale(m_Parent.lossyScale, localScale) : localScale; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 localEulerAngles
 		{
 			get { return localRotation.eulerAngles; }
