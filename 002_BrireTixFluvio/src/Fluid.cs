@@ -348,12 +348,6 @@ namespace BrireTix.Fluvio
 			set { m_Dimensions = value; }
 		}
 
-		public FluidBroadPhaseType broadPhaseType
-		{
-			get { return m_BroadPhaseType; }
-			set { m_BroadPhaseType = value; }
-		}
-
 		/// <summary>
 		/// Edge length of the broad phase's grid, centred on the fluid plus broadPhaseOffset.
 		/// </summary>
