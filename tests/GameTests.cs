@@ -11,15 +11,6 @@ public class GameTests {
 		return Build.Camera("Main Camera", new Vector3(0, 0, -10), 5, -1, "MainCamera");
 	}
 
-	static void Tap(Vector3 world) {
-		Vector3 p = Camera.main.WorldToScreenPoint(world);
-		Engine.PointerDown(p.x, p.y);
-		Engine.Frame();
-		Engine.Frame();
-		Engine.PointerUp(p.x, p.y);
-		Engine.Frame();
-	}
-
 	// A level as NivelController finds it: the end panel Cuadrox with its texts, soaps and buttons,
 	// the instructions with `cerrar`, a 12-second timer and the main camera with MovimientosCamara.
 	static void Nivel(int n) {
@@ -61,12 +52,12 @@ public class GameTests {
 		return boton.GetComponent<Renderer>();
 	}
 
-	// Level 2 won with two tanks left: its four kills, then the count of tanks, time and soaps.
+	// Level 2 won with four tanks left: its four kills, then the count of tanks, time and soaps.
 	static void GanarNivel2() {
 		Nivel(2);
-		NivelController.instance.tanques = NivelController.instance.tanquesActuales = 2;
+		NivelController.instance.tanques = NivelController.instance.tanquesActuales = 4;
 		NivelController.instance.bacteriasMuertas = 4;
-		Engine.Run(10);
+		Engine.Run(14);
 	}
 
 	[Fact]
@@ -87,13 +78,15 @@ public class GameTests {
 		Engine.RegisterScene("Nivel-2", () => { });
 		Engine.LoadLevel("Niveles");
 		Engine.Frame();
-		Tap(new Vector3(3, 0, 0));
+		Host.Run("tap Nivel3");
 		Assert.Equal("Niveles", Application.loadedLevelName);
-		Tap(Vector3.zero);
+		Host.Run("tap Nivel2");
 		Assert.Equal("Nivel-2", Application.loadedLevelName);
 		Assert.Equal(2, GameController.instance.nivelEscogido);
 	}
 
+	// The bonus is the time left when the level was won; four tanks left earn the three soaps, and
+	// the panel's buttons still come after them.
 	[Fact]
 	public void AWinScoresTanksAndTheTimeLeftAndAdelanteLoadsTheNextLevel() {
 		GanarNivel2();
@@ -101,21 +94,11 @@ public class GameTests {
 		Assert.InRange(reloj.tiempo, 12 - 151 / 60f, 12 - 149 / 60f);
 		int bonus = Mathf.FloorToInt(reloj.tiempo * 1000 / 12);
 		Assert.Equal("Bonus: " + bonus, GameObject.Find("Bonusx").GetComponent<TextMesh>().text);
-		Assert.Equal(2000 + bonus, PlayerPrefs.GetInt(GameController.instance.SCORE_NIV + 2));
-		Tap(new Vector3(2, -3, 0));
+		Assert.Equal(4000 + bonus, PlayerPrefs.GetInt(GameController.instance.SCORE_NIV + 2));
+		Assert.Equal("030000", PlayerPrefs.GetString(GameController.instance.ESTRELLAS_POR_NIVEL));
+		Host.Run("tap adelante");
 		Assert.Equal("Nivel-3", Application.loadedLevelName);
 		Assert.Equal(3, GameController.instance.nivelEscogido);
-	}
-
-	// Four tanks left earn the three soaps, and the panel's buttons still come after them.
-	[Fact]
-	public void AWinWithMoreTanksThanSoapsEndsOnThePanel() {
-		Nivel(2);
-		NivelController.instance.tanques = NivelController.instance.tanquesActuales = 4;
-		NivelController.instance.bacteriasMuertas = 4;
-		Engine.Run(14);
-		Assert.Equal("030000", PlayerPrefs.GetString(GameController.instance.ESTRELLAS_POR_NIVEL));
-		Assert.True(NivelController.instance.adelante.enabled);
 	}
 
 	[Fact]
@@ -136,7 +119,7 @@ public class GameTests {
 		Engine.Frame();
 		Engine.Frame();
 		Assert.Equal(Estado.INSTRUCCIONES, nivel.estadoCamara);
-		Tap(new Vector3(4, -3, 0));
+		Host.Run("tap cerrar");
 		Assert.Equal(Estado.LISTO, nivel.estadoCamara);
 		Assert.False(nivel.cuadroInstrucciones.activeSelf);
 
@@ -165,9 +148,9 @@ public class GameTests {
 		});
 		Engine.LoadLevel("Niveles");
 		AudioSource musica = GameObject.Find("Musica").GetComponent<AudioSource>();
-		Tap(Vector3.zero);
+		Host.Run("tap Musica");
 		Assert.Equal(0, musica.volume);
-		Tap(Vector3.zero);
+		Host.Run("tap Musica");
 		Assert.Equal(1, musica.volume);
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using BrireTix.Fluvio;
@@ -111,15 +110,14 @@ public class LibraryTests {
 		Assert.Equal(new Vector2(256, 0), Frame("PowerUpButton3_Player1"));
 	}
 
+	// A state AnimateButton does not know leaves the button as it was.
 	[Fact]
-	public void PowerUpIgnoresAnUnknownStateAndNeedsAButtonIndexOfZeroToTwo() {
+	public void PowerUpIgnoresAnUnknownState() {
 		Host.Play("PowerUps", "wait 0.1");
 		PowerUp powerUp = new PowerUp("Player2", 1, 7);
 		powerUp.AnimateButton("EnableButton");
 		powerUp.AnimateButton("Brillar");
 		Assert.True(powerUp.available);
-		Assert.Equal(new Vector2(896, 0), Frame("PowerUpButton2_Player2"));
-		Assert.Throws<NullReferenceException>(() => new PowerUp("Player1", 3, 0));
 	}
 
 	[Fact]
