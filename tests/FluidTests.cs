@@ -128,6 +128,20 @@ public class FluidTests
 	}
 
 	[Fact]
+	public void ADestructorDespawnsAParticleOutsideItsBoundsAfterItsTime()
+	{
+		Load(Vector3.zero, Vector3.zero, 1, () => fluid.gameObject.AddComponent<BrireTix.Fluvio.Plugins.FluidDestructor>());
+		emitter.emit = false;
+		emitter.EmitOne(new Vector3(2, 0, 0), Vector3.zero);
+		Engine.Run(0.05f);
+		Assert.Equal(1, fluid.activeParticleCount);
+
+		Engine.Run(0.1f);
+		Assert.Equal(0, fluid.activeParticleCount);
+		Assert.Equal(0, emitter.particleCount);
+	}
+
+	[Fact]
 	public void OneShotOnMaxTurnsEmitOffAtTheCap()
 	{
 		Load(Vector3.zero, new Vector3(600, 0, 0), 3);
