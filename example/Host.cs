@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 
@@ -46,29 +45,6 @@ public static class Host {
 			Console.WriteLine("bad command: " + line + " (" + e.Message + ")");
 		}
 		return true;
-	}
-
-	/// <summary>Starts the scene with memory-only prefs, runs the lines and returns all that was printed; the scene stays for more commands.</summary>
-	public static string Play(string scene, params string[] lines) {
-		string started = Run(() => Start(scene));
-		return started + Run(lines);
-	}
-
-	/// <summary>Runs more lines on the scene that is loaded and returns what they printed.</summary>
-	public static string Run(params string[] lines) {
-		return Run(() => { foreach (string line in lines) if (!Execute(line)) break; });
-	}
-
-	static string Run(Action action) {
-		TextWriter stdout = Console.Out;
-		StringWriter captured = new StringWriter();
-		Console.SetOut(captured);
-		try {
-			action();
-		} finally {
-			Console.SetOut(stdout);
-		}
-		return captured.ToString();
 	}
 
 	static void Prefs() {

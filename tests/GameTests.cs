@@ -78,9 +78,9 @@ public class GameTests {
 		Engine.RegisterScene("Nivel-2", () => { });
 		Engine.LoadLevel("Niveles");
 		Engine.Frame();
-		Host.Run("tap Nivel3");
+		Commands.Run("tap Nivel3");
 		Assert.Equal("Niveles", Application.loadedLevelName);
-		Host.Run("tap Nivel2");
+		Commands.Run("tap Nivel2");
 		Assert.Equal("Nivel-2", Application.loadedLevelName);
 		Assert.Equal(2, GameController.instance.nivelEscogido);
 	}
@@ -96,7 +96,7 @@ public class GameTests {
 		Assert.Equal("Bonus: " + bonus, GameObject.Find("Bonusx").GetComponent<TextMesh>().text);
 		Assert.Equal(4000 + bonus, PlayerPrefs.GetInt(GameController.instance.SCORE_NIV + 2));
 		Assert.Equal("030000", PlayerPrefs.GetString(GameController.instance.ESTRELLAS_POR_NIVEL));
-		Host.Run("tap adelante");
+		Commands.Run("tap adelante");
 		Assert.Equal("Nivel-3", Application.loadedLevelName);
 		Assert.Equal(3, GameController.instance.nivelEscogido);
 	}
@@ -119,7 +119,7 @@ public class GameTests {
 		Engine.Frame();
 		Engine.Frame();
 		Assert.Equal(Estado.INSTRUCCIONES, nivel.estadoCamara);
-		Host.Run("tap cerrar");
+		Commands.Run("tap cerrar");
 		Assert.Equal(Estado.LISTO, nivel.estadoCamara);
 		Assert.False(nivel.cuadroInstrucciones.activeSelf);
 
@@ -148,9 +148,9 @@ public class GameTests {
 		});
 		Engine.LoadLevel("Niveles");
 		AudioSource musica = GameObject.Find("Musica").GetComponent<AudioSource>();
-		Host.Run("tap Musica");
+		Commands.Run("tap Musica");
 		Assert.Equal(0, musica.volume);
-		Host.Run("tap Musica");
+		Commands.Run("tap Musica");
 		Assert.Equal(1, musica.volume);
 	}
 }

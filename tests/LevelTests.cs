@@ -19,7 +19,7 @@ public class LevelTests {
 		string[] lineas = new[] { "tap Nivel1", "wait 0.2", "tap cerrar" }
 			.Concat(Disparo(299, 269)).Concat(Disparo(302, 328))
 			.Concat(new[] { "wait 12", "tap atras", "wait 0.2" }).ToArray();
-		string log = Host.Play("Niveles", lineas);
+		string log = Commands.Play("Niveles", lineas);
 		GameController juego = GameController.instance;
 
 		Assert.Contains("level: Nivel-1", log);
@@ -43,7 +43,7 @@ public class LevelTests {
 		string[] lineas = new[] { "wait 0.2", "tap cerrar" }
 			.Concat(Enumerable.Range(0, 5).SelectMany(i => Disparo(242, 179)))
 			.Concat(new[] { "wait 6", "show perdiste", "tap reload" }).ToArray();
-		string log = Host.Play("Nivel-3", lineas);
+		string log = Commands.Play("Nivel-3", lineas);
 
 		Assert.DoesNotContain("sound: bacteria_muere", log);
 		Assert.Contains("perdiste: active True", log);

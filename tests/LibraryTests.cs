@@ -23,7 +23,7 @@ public class LibraryTests {
 
 	[Fact]
 	public void FluidoShowsEachEmitterAttractorPluginAndTheLoaderAtWork() {
-		string log = Host.Play("Fluido", "seed 1", "wait 0.4");
+		string log = Commands.Play("Fluido", "seed 1", "wait 0.4");
 		Emitted("EmisorCubo", d => Mathf.Abs(d.x) <= 0.5f && Mathf.Abs(d.y) <= 0.5f && Mathf.Abs(d.z) <= 0.5f);
 		Emitted("EmisorElipsoide", d => d.x * d.x + 4 * d.y * d.y + 4 * d.z * d.z <= 1.001f);
 		Emitted("EmisorLinea", d => Mathf.Abs(d.x) <= 1 && d.y == 0 && d.z == 0);
@@ -31,7 +31,7 @@ public class LibraryTests {
 		Emitted("EmisorRafaga", d => d.magnitude <= 1.001f);
 		Emitted("EmisorChorro", d => (d - new Vector3(-1, 0.5f, 0)).magnitude <= 0.201f);
 
-		log += Host.Run("wait 1.6");
+		log += Commands.Run("wait 1.6");
 		foreach (string name in new string[] { "AtractorCubo", "AtractorLinea", "AtractorMalla", "AtractorVoxel" })
 			Assert.True(Find<FluidAttractor>(name).particleCount > 0, name);
 		Assert.True(Find<FluidVoxelAttractor>("AtractorVoxel").GetVoxelCount() > 0);
@@ -49,7 +49,7 @@ public class LibraryTests {
 		Assert.Null(GameObject.Find("Cargador").GetComponent<BrireTix.Fluvio.Profiles.FluidLoader>());
 
 		// The burst dies on the floor: both sounds fade out and stop.
-		Host.Run("wait 4");
+		Commands.Run("wait 4");
 		foreach (string name in new string[] { "SonidoGatillo", "SonidoChoque" }) {
 			Assert.False(Find<AudioSource>(name).isPlaying, name);
 			Assert.Equal(0f, Find<AudioSource>(name).volume);
@@ -58,29 +58,29 @@ public class LibraryTests {
 
 	[Fact]
 	public void DialogosFadesTheObjectiveInAndOutOnAcceptThenPopsTheOtherInAndOut() {
-		string log = Host.Play("Dialogos", "wait 1", "gui");
+		string log = Commands.Play("Dialogos", "wait 1", "gui");
 		GUIController controller = GUIController.instance;
 		Assert.Contains("DrawTexture fondo", log);
 		Assert.Contains("Button boton_aceptar (412, 500, 200, 80)", log);
 		Assert.Equal(0.4f, controller.guiGroup.guiColor.a, 3);
 		Assert.True(Find<GUIGroup>("ObjetivoNivel1_Dialog").guiColor.a >= 1f);
 
-		Host.Run("tap 512 228");
+		Commands.Run("tap 512 228");
 		Assert.Equal(ControllerState.FADING, controller.state);
 		Assert.False(Find<SimpleDialog>("ObjetivoNivel1_Dialog").active);
 
 		// Once faded out, the pop dialog opens at once, and closes at once on its button.
-		log = Host.Run("wait 1", "gui");
+		log = Commands.Run("wait 1", "gui");
 		Assert.Contains("DrawTexture fondo_difuminado", log);
 		Assert.Contains("Button boton_cerrar (412, 500, 200, 80)", log);
 		Assert.Equal(2, controller.guiStack.Count);
 		Assert.Equal(1f, Find<GUIGroup>("Pausa_Dialog").guiColor.a);
 
-		Host.Run("tap 512 228");
+		Commands.Run("tap 512 228");
 		Assert.Equal(ControllerState.IDLE, controller.state);
 		Assert.Empty(controller.guiStack);
 		Assert.Equal(0f, controller.guiGroup.guiColor.a);
-		Assert.Empty(Host.Run("wait 0.1", "gui").Trim());
+		Assert.Empty(Commands.Run("wait 0.1", "gui").Trim());
 	}
 
 	// The sheet frame (x, y) a quad shows: its first UV is ((x + 128) / 1024, -y / 1024).
@@ -91,29 +91,29 @@ public class LibraryTests {
 
 	[Fact]
 	public void PowerUpsStepTheButtonsThroughAnimateButtonsStates() {
-		string log = Host.Play("PowerUps", "wait 0.1");
+		string log = Commands.Play("PowerUps", "wait 0.1");
 		Assert.Equal(new Vector2(256, 0), Frame("PowerUpButton3_Player1"));
 		Assert.Equal(new Vector2(384, 0), Frame("PowerUpButton1_Player2"));
 
-		log += Host.Run("wait 1");
+		log += Commands.Run("wait 1");
 		Assert.Contains("AnimateButton EnableButton: available True True True True True True", log);
 		Assert.True(Find<AnimationXMLComponentEnhanced>("PowerUpFX1_Player1").isPlaying);
 
-		log += Host.Run("wait 1");
+		log += Commands.Run("wait 1");
 		Assert.Contains("AnimateButton DisableButton: available False False False False False False", log);
 		Assert.False(Find<AnimationXMLComponentEnhanced>("PowerUpFX1_Player1").isPlaying);
 		Assert.Equal(new Vector2(0, 768), Frame("PowerUpFX1_Player1"));
 
-		Host.Run("wait 1");
+		Commands.Run("wait 1");
 		Assert.Equal(new Vector2(256, 256), Frame("PowerUpButton3_Player1"));
-		Host.Run("wait 1");
+		Commands.Run("wait 1");
 		Assert.Equal(new Vector2(256, 0), Frame("PowerUpButton3_Player1"));
 	}
 
 	// A state AnimateButton does not know leaves the button as it was.
 	[Fact]
 	public void PowerUpIgnoresAnUnknownState() {
-		Host.Play("PowerUps", "wait 0.1");
+		Commands.Play("PowerUps", "wait 0.1");
 		PowerUp powerUp = new PowerUp("Player2", 1, 7);
 		powerUp.AnimateButton("EnableButton");
 		powerUp.AnimateButton("Brillar");

@@ -20,9 +20,9 @@ public class MiniGameTests {
 
 	[Fact]
 	public void AritmeticaTwoRightSumsLoadTheNextLevel() {
-		string log = Host.Play("Aritmetica", "seed 1", "wait 7");
-		log += Host.Run("tap numero" + Suma(), "wait 13");
-		log += Host.Run("tap numero" + Suma(), "wait 12");
+		string log = Commands.Play("Aritmetica", "seed 1", "wait 7");
+		log += Commands.Run("tap numero" + Suma(), "wait 13");
+		log += Commands.Run("tap numero" + Suma(), "wait 12");
 		Assert.Equal(2, Lines(log, "Es la correcta"));
 		Assert.Contains("sound: victoria", log);
 		Assert.Contains("level: Nivel-1", log);
@@ -30,23 +30,23 @@ public class MiniGameTests {
 
 	[Fact]
 	public void AritmeticaWrongTileScoldsAndTakesAnotherTry() {
-		Host.Play("Aritmetica", "seed 2", "wait 7");
+		Commands.Play("Aritmetica", "seed 2", "wait 7");
 		int suma = Suma();
-		string log = Host.Run("tap numero" + (suma == 2 ? 3 : suma - 1), "wait 2");
+		string log = Commands.Run("tap numero" + (suma == 2 ? 3 : suma - 1), "wait 2");
 		Assert.Contains("Es incorrecta", log);
 		Assert.Contains("sound: incorrecto", log);
-		log = Host.Run("tap numero" + suma);
+		log = Commands.Run("tap numero" + suma);
 		Assert.Contains("Es la correcta", log);
 	}
 
 	[Fact]
 	public void MemoriaTwoBoardsOfPairsLoadTheNextLevel() {
-		string log = Host.Play("Memoria", "seed 3", "wait 11");
+		string log = Commands.Play("Memoria", "seed 3", "wait 11");
 		for (int tablero = 0; tablero < 2; tablero++) {
 			int[] caras = Enumerable.Range(0, 6).Select(i => Find<AtlasController>("ficha" + i).myValue).ToArray();
 			foreach (int i in Enumerable.Range(0, 6).OrderBy(i => caras[i]))
-				log += Host.Run("tap ficha" + i);
-			log += Host.Run("wait 18");
+				log += Commands.Run("tap ficha" + i);
+			log += Commands.Run("wait 18");
 		}
 		Assert.Equal(4, Lines(log, "sound: pareja"));
 		Assert.Contains("level: Nivel-1", log);
@@ -54,25 +54,25 @@ public class MiniGameTests {
 
 	[Fact]
 	public void VisualTwoRightGermsLoadTheNextLevel() {
-		string log = Host.Play("Visual", "seed 4", "wait 3");
-		log += Host.Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 5");
-		log += Host.Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 13");
+		string log = Commands.Play("Visual", "seed 4", "wait 3");
+		log += Commands.Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 5");
+		log += Commands.Run("tap bacteria" + Find<ControladorVisual>("ControladorVisual").bacteriaPreguntada, "wait 13");
 		Assert.Equal(2, Lines(log, "Correcto"));
 		Assert.Contains("level: Nivel-1", log);
 	}
 
 	[Fact]
 	public void LenguajeTwoRightNumbersLoadTheNextLevel() {
-		string log = Host.Play("Lenguaje", "seed 5", "wait 10");
-		log += Host.Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 12");
-		log += Host.Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 13");
+		string log = Commands.Play("Lenguaje", "seed 5", "wait 10");
+		log += Commands.Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 12");
+		log += Commands.Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 13");
 		Assert.Equal(2, Lines(log, "Correcto"));
 		Assert.Contains("level: Nivel-1", log);
 	}
 
 	[Fact]
 	public void MenuButtonLoadsMemoria() {
-		string log = Host.Play("Menu", "wait 0.1", "gui", "tap 512 309");
+		string log = Commands.Play("Menu", "wait 0.1", "gui", "tap 512 309");
 		Assert.Contains("Button \"Aritmetica\"", log);
 		Assert.Contains("level: Memoria", log);
 	}

@@ -21,13 +21,13 @@ public class SceneryTests {
 
 	[Fact]
 	public void AShotIntoThePipeFeedsTheSecondFluidAndSetsOffTheTriggers() {
-		Host.Play("Nivel-3", "seed 1", "wait 0.2", "tap cerrar");
+		Commands.Play("Nivel-3", "seed 1", "wait 0.2", "tap cerrar");
 		Entradas entradas = GameObject.Find("tuberia").AddComponent<Entradas>();
 		Fluid fluid3 = Find<Fluid>("fluid3");
-		string log = Host.Run("press capitan", "move 349 410", "release 349 410");
+		string log = Commands.Run("press capitan", "move 349 410", "release 349 410");
 		int maximo = 0;
 		for (int i = 0; i < 300; i++) {
-			log += Host.Run("wait 0.01");
+			log += Commands.Run("wait 0.01");
 			maximo = Math.Max(maximo, fluid3.activeParticleCount);
 		}
 
@@ -47,7 +47,7 @@ public class SceneryTests {
 
 	[Fact]
 	public void ThePipesIntroEffectsRunAndPassTheirMessagesOn() {
-		Host.Play("Nivel-1", "wait 0.1");
+		Commands.Play("Nivel-1", "wait 0.1");
 		Transform baja = GameObject.Find("tuberiaBaja").transform, salida = GameObject.Find("tuberiaSalida").transform;
 		Transform aviso = GameObject.Find("aviso").transform, brillo = GameObject.Find("brillo").transform;
 		Renderer letrero = Find<Renderer>("letrero");
@@ -56,14 +56,14 @@ public class SceneryTests {
 		Assert.Equal(0.7f, aviso.localScale.x, 1);
 		Assert.Equal(2.4f, salida.position.y, 3);
 
-		Host.Run("wait 1.4");
+		Commands.Run("wait 1.4");
 		Assert.InRange(baja.position.y, 5.2f, 5.3f);
 		Assert.Equal(new Vector3(100, 100, 100), brillo.position);
 		Assert.Null(GameObject.Find("tapa"));
 		Assert.True(salida.position.y > 2.5f && salida.position.y < 3.9f);
 		Assert.False(letrero.enabled);
 
-		Host.Run("wait 1.6");
+		Commands.Run("wait 1.6");
 		Assert.Equal(3.9f, salida.position.y, 3);
 		Assert.Equal(2.4f, aviso.localScale.x, 1);
 		Assert.True(aviso.GetComponent<Renderer>().sharedMaterial.GetColor("_Color").a <= 0);
@@ -72,20 +72,20 @@ public class SceneryTests {
 		Assert.True(letrero.enabled);
 
 		// The cap's end stopped the burst three seconds on.
-		Host.Run("wait 2");
+		Commands.Run("wait 2");
 		Material burst = Find<Renderer>("estallido").material;
 		Texture frame = burst.GetTexture("_MainTex");
-		Host.Run("wait 1");
+		Commands.Run("wait 1");
 		Assert.Same(frame, burst.GetTexture("_MainTex"));
 	}
 
 	[Fact]
 	public void TheLevelHelpersFollowWhatTheyWatch() {
-		Host.Play("Nivel-1", "wait 0.2", "tap cerrar");
+		Commands.Play("Nivel-1", "wait 0.2", "tap cerrar");
 		Transform trampolin = GameObject.Find("BacteriaTrampolin").transform;
 		List<float> alturas = new List<float>();
 		for (int i = 0; i < 6; i++) {
-			Host.Run("wait 0.25");
+			Commands.Run("wait 0.25");
 			Assert.Equal(0f, trampolin.position.x);
 			Assert.Equal(trampolin.position, GameObject.Find("brilloTrampolin").transform.position);
 			alturas.Add(trampolin.position.y);
@@ -94,31 +94,31 @@ public class SceneryTests {
 
 		Material capitan = Find<Renderer>("capitan").material;
 		Vector2 antes = capitan.GetTextureOffset("_MainTex");
-		Host.Run("press capitan", "move 330 330", "wait 0.1");
+		Commands.Run("press capitan", "move 330 330", "wait 0.1");
 		Assert.NotEqual(antes, capitan.GetTextureOffset("_MainTex"));
 
 		Camera gui = Find<Camera>("GUICamera");
 		Camera.main.orthographicSize = 7;
-		Host.Run("wait 0.02");
+		Commands.Run("wait 0.02");
 		Assert.Equal(7f, gui.orthographicSize);
 		Assert.Equal(new Vector3(8, 20, -10.5f), gui.transform.position);
 
 		// The sky scaled by the background's size on screen: 34 x 12 units at 76.8 pixels a unit, from the centre.
 		Assert.Equal(3.05f, Find<Transform>("cielo").localScale.x, 2);
-		Host.Run("wait 0.5");
+		Commands.Run("wait 0.5");
 		Assert.Equal(1.7f, Find<Transform>("cielo").localScale.y, 2);
 		Assert.Equal("Rotulo_Brillo", Find<Animation>("rotulo").lastPlayed);
 		Camera espejo = Find<Camera>("camaraEspejo");
 		float x = espejo.projectionMatrix[0, 0];
 		Assert.True(espejo.projectionMatrix[1, 1] < 0);
-		Host.Run("wait 0.01");
+		Commands.Run("wait 0.01");
 		Assert.Equal(-x, espejo.projectionMatrix[0, 0]);
 		Assert.Null(GameObject.Find("fps"));
 	}
 
 	[Fact]
 	public void TheLevelSelectPlaysItsSoundsShowsTheVersionAndReportsTaps() {
-		string log = Host.Play("Niveles", "tap musica");
+		string log = Commands.Play("Niveles", "tap musica");
 		AudioSource musica = Find<AudioSource>("musica");
 		Assert.Equal(0f, musica.volume);
 		Assert.Equal("Fluvio v. 2.2.0f2", Find<GUIText>("version").text);
@@ -126,7 +126,7 @@ public class SceneryTests {
 		Assert.Equal(new Vector2(1, 0), GameObject.Find("Fondo").GetComponent<MeshFilter>().mesh.uv[0]);
 		Assert.Equal(new Vector2(0.125f, -0.875f), GameObject.Find("musica").GetComponent<MeshFilter>().mesh.uv[0]);
 
-		log += Host.Run("tap musica", "tap 900 700", "tap Nivel1");
+		log += Commands.Run("tap musica", "tap 900 700", "tap Nivel1");
 		Assert.Equal(1f, musica.volume);
 		Assert.Equal(2, log.Split('\n').Count(l => l.Trim() == "sound: click"));
 		Assert.Contains("analytics: Fondo", log);
