@@ -106,8 +106,8 @@ namespace UnityEngine
 			gameObject.layer = other.gameObject.layer;
 		}
 
-		// Nothing is drawn; the render is counted.
-		public void RenderWithShader(Shader shader, string replacementTag) { Graphics.draws++; }
+		// Nothing is drawn.
+		public void RenderWithShader(Shader shader, string replacementTag) { }
 	}
 
 	public static class GeometryUtility

@@ -40,13 +40,15 @@ namespace UnityEngine
 			}
 			foreach (GameObject go in objects.ToArray())
 				if (go.transform.parent == null && !go.prefab && !go.keep) DestroyNow(go);
+			// The player's first scene gets no OnLevelWasLoaded.
+			bool later = Application.loadedLevelName != "";
 			Application.loadedLevelName = name;
 			Console.WriteLine("level: " + name);
 			deferring++;
 			try { scenes[index].Value(); }
 			finally { deferring--; }
 			foreach (MonoBehaviour m in Behaviours()) Activate(m);
-			foreach (MonoBehaviour m in Behaviours()) Call(m, "OnLevelWasLoaded", index);
+			if (later) foreach (MonoBehaviour m in Behaviours()) Call(m, "OnLevelWasLoaded", index);
 		}
 
 		public static void Frame()
@@ -493,9 +495,9 @@ namespace UnityEngine
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 
-		// Lines for the editor's scene view: counted as draws, as the other drawing calls are; nothing shows them.
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { Graphics.draws++; }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { Graphics.draws++; }
+		// Lines for the editor's scene view: nothing shows them.
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
 	public static class Screen

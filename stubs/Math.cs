@@ -204,7 +204,6 @@ namespace UnityEngine
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float InverseLerp(float a, float b, float v) => a == b ? 0 : Clamp01((v - a) / (b - a));
-		public static float Round(float f) => (float)Math.Round(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0, length);
 		public static float PingPong(float t, float length) => length - Abs(Repeat(t, length * 2) - length);

@@ -99,7 +99,7 @@ namespace UnityEngine
 
 	public class Collision
 	{
-		public Collision(Collider collider, Vector3 relativeVelocity) { this.relativeVelocity = relativeVelocity; }
+		public Collision(Vector3 relativeVelocity) { this.relativeVelocity = relativeVelocity; }
 
 		public Vector3 relativeVelocity { get; private set; }
 	}

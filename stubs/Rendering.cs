@@ -121,8 +121,6 @@ namespace UnityEngine
 		public Shader shader;
 		internal Object owner; // the Renderer whose own copy this is
 		Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-		Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
-		Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
 
 		public Material(Shader shader) { this.shader = shader; }
 
@@ -139,8 +137,6 @@ namespace UnityEngine
 			name = source.name;
 			shader = source.shader;
 			m_Colors = new Dictionary<string, Color>(source.m_Colors);
-			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
-			m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
 		}
 
 		public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
@@ -152,21 +148,10 @@ namespace UnityEngine
 			return m_Colors.TryGetValue(propertyName, out c) ? c : Color.white;
 		}
 
-		public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
+		// Nothing is drawn, so textures and their offsets are not kept.
+		public void SetTexture(string propertyName, Texture texture) { }
 
-		public Texture GetTexture(string propertyName)
-		{
-			Texture t;
-			return m_Textures.TryGetValue(propertyName, out t) ? t : null;
-		}
-
-		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 o;
-			return m_Offsets.TryGetValue(propertyName, out o) ? o : Vector2.zero;
-		}
+		public void SetTextureOffset(string propertyName, Vector2 offset) { }
 
 		// A pass can be set when the material has a supported shader.
 		public bool SetPass(int pass) { return shader != null && shader.isSupported && pass >= 0; }
@@ -175,14 +160,13 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		public static int globalMaximumLOD = int.MaxValue;
-		internal static readonly Dictionary<string, float> globalFloats = new Dictionary<string, float>();
 		public bool isSupported = true;
 
 		internal Shader(string name) { this.name = name; }
 
 		public static Shader Find(string name) { return new Shader(name); }
 
-		public static void SetGlobalFloat(string propertyName, float value) { globalFloats[propertyName] = value; }
+		public static void SetGlobalFloat(string propertyName, float value) { }
 	}
 
 	public class Texture : Object
@@ -251,33 +235,25 @@ namespace UnityEngine
 		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color) { emitted.Add(position); }
 	}
 
-	// Draw calls only count what would have been drawn.
+	// Nothing is drawn.
 	public static class Graphics
 	{
-		internal static int draws;
+		public static void Blit(Texture source, RenderTexture dest) { }
 
-		public static void Blit(Texture source, RenderTexture dest) { draws++; }
-
-		public static void BlitMultiTap(Texture source, RenderTexture dest, Material mat, params Vector2[] offsets) { draws++; }
+		public static void BlitMultiTap(Texture source, RenderTexture dest, Material mat, params Vector2[] offsets) { }
 	}
 
 	public static class GL
 	{
 		public const int LINES = 1;
-		internal static int mode = -1, vertices;
-		internal static Color color;
 
-		public static void Begin(int mode) { GL.mode = mode; }
+		public static void Begin(int mode) { }
 
-		public static void Color(Color c) { color = c; }
+		public static void Color(Color c) { }
 
-		public static void Vertex3(float x, float y, float z) { vertices++; }
+		public static void Vertex3(float x, float y, float z) { }
 
-		public static void End()
-		{
-			mode = -1;
-			Graphics.draws++;
-		}
+		public static void End() { }
 	}
 
 	public static class Gizmos
@@ -285,12 +261,12 @@ namespace UnityEngine
 		public static Color color = Color.white;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 
-		public static void DrawCube(Vector3 center, Vector3 size) { Graphics.draws++; }
+		public static void DrawCube(Vector3 center, Vector3 size) { }
 
-		public static void DrawWireCube(Vector3 center, Vector3 size) { Graphics.draws++; }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 
-		public static void DrawWireSphere(Vector3 center, float radius) { Graphics.draws++; }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
 
-		public static void DrawLine(Vector3 from, Vector3 to) { Graphics.draws++; }
+		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 }

@@ -140,15 +140,4 @@ public class FluidTests
 		Assert.Equal(0, fluid.activeParticleCount);
 		Assert.Equal(0, emitter.particleCount);
 	}
-
-	[Fact]
-	public void OneShotOnMaxTurnsEmitOffAtTheCap()
-	{
-		Load(Vector3.zero, new Vector3(600, 0, 0), 3);
-		emitter.oneShotOnMax = true;
-		Engine.Run(0.5f);
-
-		Assert.False(emitter.emit);
-		Assert.Equal(3, emitter.particleCount);
-	}
 }

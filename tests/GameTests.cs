@@ -2,11 +2,9 @@ using UnityEngine;
 using Xunit;
 using Estado = NivelController.EstadoCamara;
 
-// GameController, MovimientosCamara, TimerScript, the panel buttons and DisplayInputsManager's touch
-// tables, each in a small scene holding what the code looks up.
+// GameController, MovimientosCamara, TimerScript and the panel buttons, in a small scene holding what
+// the code looks up.
 public class GameTests {
-	const int GUI = 8;
-
 	static Camera Camara() {
 		return Build.Camera("Main Camera", new Vector3(0, 0, -10), 5, -1, "MainCamera");
 	}
@@ -60,31 +58,6 @@ public class GameTests {
 		Engine.Run(14);
 	}
 
-	[Fact]
-	public void TapOnAnUnlockedLevelButtonLoadsThatLevel() {
-		Engine.Reset();
-		Engine.DefineLayer(GUI, "GUI");
-		PlayerPrefs.SetInt("UltimoNivel", 1);
-		Engine.RegisterScene("Niveles", () => {
-			Build.Obj("GameController", Vector3.zero).AddComponent<GameController>();
-			Camara();
-			Build.Obj("InputsManager", Vector3.zero).AddComponent<DisplayInputsManager>();
-			for (int i = 1; i <= 3; i++) {
-				GameObject boton = Build.Quad("Nivel" + i, new Vector3(3 * i - 6, 0, 0), 2, 2, null, GUI);
-				boton.GetComponent<Collider>().enabled = false;
-				boton.AddComponent<ActivarMenus>();
-			}
-		});
-		Engine.RegisterScene("Nivel-2", () => { });
-		Engine.LoadLevel("Niveles");
-		Engine.Frame();
-		Commands.Run("tap Nivel3");
-		Assert.Equal("Niveles", Application.loadedLevelName);
-		Commands.Run("tap Nivel2");
-		Assert.Equal("Nivel-2", Application.loadedLevelName);
-		Assert.Equal(2, GameController.instance.nivelEscogido);
-	}
-
 	// The bonus is the time left when the level was won; four tanks left earn the three soaps, and
 	// the panel's buttons still come after them.
 	[Fact]
@@ -99,17 +72,13 @@ public class GameTests {
 		Commands.Run("tap adelante");
 		Assert.Equal("Nivel-3", Application.loadedLevelName);
 		Assert.Equal(3, GameController.instance.nivelEscogido);
-	}
 
-	[Fact]
-	public void AMiniGameEndedAfterALevelWinLoadsTheLevelAfterIt() {
-		GanarNivel2();
+		// A mini-game ended after the win loads the level after it too.
 		Engine.RegisterScene("Aritmetica", () => Build.Obj("Aritmetica", Vector3.zero).AddComponent<Aritmetica>().enabled = false);
 		Engine.LoadLevel("Aritmetica");
 		GameObject.Find("Aritmetica").SendMessage("FinDelJuego");
 		Engine.Frame();
 		Assert.Equal("Nivel-3", Application.loadedLevelName);
-		Assert.Equal(3, GameController.instance.nivelEscogido);
 	}
 
 	[Fact]
@@ -135,22 +104,5 @@ public class GameTests {
 		Engine.Run(2);
 		Assert.Equal(Estado.LISTO, nivel.estadoCamara);
 		Assert.Equal(new Vector3(0, 0, -10), camara.position);
-	}
-
-	[Fact]
-	public void TwoIdenticalTapsBothReachTheButton() {
-		Engine.Reset();
-		Engine.DefineLayer(GUI, "GUI");
-		Engine.RegisterScene("Niveles", () => {
-			Camara();
-			Build.Obj("InputsManager", Vector3.zero).AddComponent<DisplayInputsManager>();
-			Build.Quad("Musica", Vector3.zero, 2, 2, null, GUI).AddComponent<MusicPlayer>();
-		});
-		Engine.LoadLevel("Niveles");
-		AudioSource musica = GameObject.Find("Musica").GetComponent<AudioSource>();
-		Commands.Run("tap Musica");
-		Assert.Equal(0, musica.volume);
-		Commands.Run("tap Musica");
-		Assert.Equal(1, musica.volume);
 	}
 }

@@ -29,13 +29,17 @@ public class LevelTests {
 		Assert.InRange(PlayerPrefs.GetInt(juego.SCORE_NIV + "1"), 3001, 3999);
 		Assert.Equal(2, Lines(log, "sound: jabon"));
 		Assert.Equal("200000", PlayerPrefs.GetString(juego.ESTRELLAS_POR_NIVEL));
-		Assert.Equal(1, PlayerPrefs.GetInt(juego.NIVEL_MAX));
+		Assert.Equal(1, PlayerPrefs.GetInt("UltimoNivel"));
 		Assert.Contains("feed: Capitan Escudo", log);
 
 		Assert.Equal("Niveles", Application.loadedLevelName);
 		Assert.True(GameObject.Find("Nivel2").GetComponent<Collider>().enabled);
 		Assert.False(GameObject.Find("Nivel3").GetComponent<Collider>().enabled);
 		Assert.Equal(new[] { true, true, false }, GameObject.Find("Nivel1").GetComponent<ActivarMenus>().jabones.Select(j => j.activeSelf));
+
+		Commands.Run("tap Nivel2");
+		Assert.Equal("Nivel-2", Application.loadedLevelName);
+		Assert.Equal(2, juego.nivelEscogido);
 	}
 
 	[Fact]

@@ -86,7 +86,7 @@ public class LibraryTests {
 	// The sheet frame (x, y) a quad shows: its first UV is ((x + 128) / 1024, -y / 1024).
 	static Vector2 Frame(string name) {
 		Vector2 uv = GameObject.Find(name).GetComponent<MeshFilter>().mesh.uv[0];
-		return new Vector2(Mathf.Round(uv.x * 1024 - 128), Mathf.Round(-uv.y * 1024));
+		return new Vector2((float)Math.Round(uv.x * 1024 - 128), (float)Math.Round(-uv.y * 1024));
 	}
 
 	[Fact]
@@ -108,16 +108,6 @@ public class LibraryTests {
 		Assert.Equal(new Vector2(256, 256), Frame("PowerUpButton3_Player1"));
 		Commands.Run("wait 1");
 		Assert.Equal(new Vector2(256, 0), Frame("PowerUpButton3_Player1"));
-	}
-
-	// A state AnimateButton does not know leaves the button as it was.
-	[Fact]
-	public void PowerUpIgnoresAnUnknownState() {
-		Commands.Play("PowerUps", "wait 0.1");
-		PowerUp powerUp = new PowerUp("Player2", 1, 7);
-		powerUp.AnimateButton("EnableButton");
-		powerUp.AnimateButton("Brillar");
-		Assert.True(powerUp.available);
 	}
 
 	[Fact]

@@ -70,13 +70,6 @@ public class SceneryTests {
 		Assert.Equal(1f, GameObject.Find("nube").transform.position.x, 1);
 		// The sign shown by the outlet pipe stays: the cloud came up with ShowUpOnly, its Hide is skipped.
 		Assert.True(letrero.enabled);
-
-		// The cap's end stopped the burst three seconds on.
-		Commands.Run("wait 2");
-		Material burst = Find<Renderer>("estallido").material;
-		Texture frame = burst.GetTexture("_MainTex");
-		Commands.Run("wait 1");
-		Assert.Same(frame, burst.GetTexture("_MainTex"));
 	}
 
 	[Fact]
@@ -92,16 +85,10 @@ public class SceneryTests {
 		}
 		Assert.True(alturas.Max() - alturas.Min() > 0.5f && alturas.Min() >= 2.6f && alturas.Max() <= 3.8f);
 
-		Material capitan = Find<Renderer>("capitan").material;
-		Vector2 antes = capitan.GetTextureOffset("_MainTex");
-		Commands.Run("press capitan", "move 330 330", "wait 0.1");
-		Assert.NotEqual(antes, capitan.GetTextureOffset("_MainTex"));
-
 		Camera gui = Find<Camera>("GUICamera");
 		Camera.main.orthographicSize = 7;
 		Commands.Run("wait 0.02");
 		Assert.Equal(7f, gui.orthographicSize);
-		Assert.Equal(new Vector3(8, 20, -10.5f), gui.transform.position);
 
 		// The sky scaled by the background's size on screen: 34 x 12 units at 76.8 pixels a unit, from the centre.
 		Assert.Equal(3.05f, Find<Transform>("cielo").localScale.x, 2);

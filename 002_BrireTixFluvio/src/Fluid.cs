@@ -21,7 +21,6 @@ namespace BrireTix.Fluvio
 	{
 		#region Serialized
 		[SerializeField] private FluidAxes m_Dimensions = FluidAxes.XYZ;
-		[SerializeField] private FluidBroadPhaseType m_BroadPhaseType = FluidBroadPhaseType.IndexGrid;
 		[SerializeField] private float m_BroadPhaseSize = 25f;
 		[SerializeField] private Vector3 m_BroadPhaseOffset = Vector3.zero;
 		[SerializeField] private float m_SmoothingDistance = 0.5f;
@@ -323,7 +322,7 @@ namespace BrireTix.Fluvio
 
 			if (m_Contacts[i] != null)
 			{
-				NotifyPlugins(Contact.Exit, new Collision(m_Contacts[i], Vector3.zero));
+				NotifyPlugins(Contact.Exit, new Collision(Vector3.zero));
 				m_Contacts[i] = null;
 			}
 		}
@@ -360,7 +359,6 @@ namespace BrireTix.Fluvio
 		public Vector3 broadPhaseOffset
 		{
 			get { return m_BroadPhaseOffset; }
-			set { m_BroadPhaseOffset = value; }
 		}
 
 		/// <summary>
@@ -375,55 +373,46 @@ namespace BrireTix.Fluvio
 		public int maxInteractions
 		{
 			get { return m_MaxInteractions; }
-			set { m_MaxInteractions = value; }
 		}
 
 		public float minimumDensity
 		{
 			get { return m_MinimumDensity; }
-			set { m_MinimumDensity = value; }
 		}
 
 		public float initialDensity
 		{
 			get { return m_InitialDensity; }
-			set { m_InitialDensity = value; }
 		}
 
 		public float gasConstant
 		{
 			get { return m_GasConstant; }
-			set { m_GasConstant = value; }
 		}
 
 		public float viscosity
 		{
 			get { return m_Viscosity; }
-			set { m_Viscosity = value; }
 		}
 
 		public float damping
 		{
 			get { return m_Damping; }
-			set { m_Damping = value; }
 		}
 
 		public float velocityLimit
 		{
 			get { return m_VelocityLimit; }
-			set { m_VelocityLimit = value; }
 		}
 
 		public float velocityDampen
 		{
 			get { return m_VelocityDampen; }
-			set { m_VelocityDampen = value; }
 		}
 
 		public Vector3 interactiveForce
 		{
 			get { return m_InteractiveForce; }
-			set { m_InteractiveForce = value; }
 		}
 
 		public Material sharedMaterial
@@ -452,7 +441,7 @@ namespace BrireTix.Fluvio
 		{
 			if (m_Solver != null) return;
 			m_Solver = new SPHSimulationSolver(this);
-			if (m_BroadPhaseType == FluidBroadPhaseType.IndexGrid) _broadPhase = new FluidIndexGrid(this);
+			_broadPhase = new FluidIndexGrid(this);
 		}
 
 		private static int Register<T>(List<T> list, T item)
@@ -502,18 +491,18 @@ namespace BrireTix.Fluvio
 
 					if (solid.collider == last)
 					{
-						NotifyPlugins(Contact.Stay, new Collision(last, velocity));
+						NotifyPlugins(Contact.Stay, new Collision(velocity));
 						continue;
 					}
-					if (last != null) NotifyPlugins(Contact.Exit, new Collision(last, velocity));
+					if (last != null) NotifyPlugins(Contact.Exit, new Collision(velocity));
 					m_Contacts[i] = solid.collider;
-					solid.collider.gameObject.SendMessage("OnCollisionEnter", new Collision(own, velocity), SendMessageOptions.DontRequireReceiver);
-					NotifyPlugins(Contact.Enter, new Collision(solid.collider, velocity));
+					solid.collider.gameObject.SendMessage("OnCollisionEnter", new Collision(velocity), SendMessageOptions.DontRequireReceiver);
+					NotifyPlugins(Contact.Enter, new Collision(velocity));
 				}
 				else if (last != null)
 				{
 					m_Contacts[i] = null;
-					NotifyPlugins(Contact.Exit, new Collision(last, velocity));
+					NotifyPlugins(Contact.Exit, new Collision(velocity));
 				}
 			}
 		}

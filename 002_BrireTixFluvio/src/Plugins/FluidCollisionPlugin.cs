@@ -4,8 +4,7 @@ namespace BrireTix.Fluvio.Plugins
 {
 	/// <summary>
 	/// Base class of plugins that hear about the fluid's particles hitting solid colliders. The
-	/// collision's collider is the collider hit; its relativeVelocity is the particle's velocity
-	/// in units per second.
+	/// collision's relativeVelocity is the particle's velocity in units per second.
 	/// </summary>
 	public abstract class FluidCollisionPlugin : FluidPlugin
 	{
