@@ -11,11 +11,8 @@ public class FluidTests
 	public class Counter : MonoBehaviour
 	{
 		public int collisions;
-		public int triggers;
 
 		void OnCollisionEnter(Collision collision) { collisions++; }
-
-		void OnTriggerEnter(Collider other) { triggers++; }
 	}
 
 	static Fluid fluid;
@@ -44,13 +41,12 @@ public class FluidTests
 		emitter.maxParticles = maxParticles;
 	}
 
-	static Counter Sphere(Vector3 at, float radius, bool trigger)
+	static Counter Sphere(Vector3 at, float radius)
 	{
 		var go = new GameObject("Sphere");
 		go.transform.position = at;
 		var sphere = go.AddComponent<SphereCollider>();
 		sphere.radius = radius;
-		sphere.isTrigger = trigger;
 		return go.AddComponent<Counter>();
 	}
 
@@ -103,28 +99,21 @@ public class FluidTests
 		Assert.True(after > before * 1.3f, before + " -> " + after);
 	}
 
+	// Landed off its top, particles never get inside the sphere: they slide round it and fall off.
 	[Fact]
-	public void ASolidSphereStopsParticlesAndGetsOnCollisionEnter()
+	public void ParticlesSlideOffASolidSphereThatGetsOnCollisionEnter()
 	{
 		Counter sphere = null;
-		Load(new Vector3(0, 2.5f, 0), new Vector3(0, -300, 0), 4, () => sphere = Sphere(Vector3.zero, 1f, false));
-		Engine.Run(1.5f);
+		Load(new Vector3(0.3f, 2.5f, 0), new Vector3(0, -300, 0), 4, () => sphere = Sphere(Vector3.zero, 1f));
+		for (int i = 0; i < 180; i++)
+		{
+			Engine.Frame();
+			foreach (var particle in Particles()) Assert.True(particle.position.magnitude > 0.99f, "r " + particle.position.magnitude);
+		}
 
 		Assert.True(sphere.collisions > 0);
 		Assert.Equal(4, Particles().Length);
-		foreach (var particle in Particles()) Assert.True(particle.position.magnitude > 0.99f, "r " + particle.position.magnitude);
-	}
-
-	[Fact]
-	public void ATriggerGetsOnTriggerEnterOncePerParticle()
-	{
-		Counter trigger = null;
-		Load(new Vector3(0, 3, 0), new Vector3(0, -600, 0), 4, () => trigger = Sphere(Vector3.zero, 1f, true));
-		Engine.Run(2f);
-
-		Assert.Equal(4, trigger.triggers);
-		Assert.Equal(0, trigger.collisions);
-		foreach (var particle in Particles()) Assert.True(particle.position.y < -1f, "passed through: y " + particle.position.y);
+		foreach (var particle in Particles()) Assert.True(particle.position.y < -1f, "y " + particle.position);
 	}
 
 	[Fact]

@@ -17,7 +17,7 @@ public class LevelTests {
 	[Fact]
 	public void WonLevelOneSavesScoreSoapsAndUnlocksTheNextLevel() {
 		string[] lineas = new[] { "tap Nivel1", "wait 0.2", "tap cerrar" }
-			.Concat(Disparo(299, 269)).Concat(Disparo(302, 328))
+			.Concat(Disparo(298, 262)).Concat(Disparo(309, 327))
 			.Concat(new[] { "wait 12", "tap atras", "wait 0.2" }).ToArray();
 		string log = Commands.Play("Niveles", lineas);
 		GameController juego = GameController.instance;

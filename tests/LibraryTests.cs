@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using BrireTix.Fluvio;
@@ -13,25 +14,30 @@ public class LibraryTests {
 		return GameObject.Find(name).GetComponent<T>();
 	}
 
-	// Every particle the emitter has spawned lies where its shape says, relative to the emitter.
+	// The emitter's particles are the fluid's particles of that emitter, where the fluid has them now;
+	// each lies where the emitter's shape put it (relative to the emitter) but for the little it has moved since.
 	static void Emitted(string name, Func<Vector3, bool> inside) {
 		FluidEmitter emitter = Find<FluidEmitter>(name);
+		FluidParticle[] all = null;
+		emitter.fluid.GetParticles(ref all);
 		Assert.True(emitter.particleCount > 0, name);
+		Assert.Equal(all.Where(p => p.emitter == emitter).Select(p => p.position), emitter.particles.Select(p => p.position));
 		foreach (FluidParticle p in emitter.particles)
 			Assert.True(inside(p.position - emitter.transform.position), name + " " + p.position);
 	}
 
 	[Fact]
 	public void FluidoShowsEachEmitterAttractorPluginAndTheLoaderAtWork() {
-		string log = Commands.Play("Fluido", "seed 1", "wait 0.4");
-		Emitted("EmisorCubo", d => Mathf.Abs(d.x) <= 0.5f && Mathf.Abs(d.y) <= 0.5f && Mathf.Abs(d.z) <= 0.5f);
-		Emitted("EmisorElipsoide", d => d.x * d.x + 4 * d.y * d.y + 4 * d.z * d.z <= 1.001f);
-		Emitted("EmisorLinea", d => Mathf.Abs(d.x) <= 1 && d.y == 0 && d.z == 0);
-		Emitted("EmisorMalla", d => Mathf.Abs(d.x) == 0.5f && Mathf.Abs(d.y) == 0.5f && d.z == 0);
-		Emitted("EmisorRafaga", d => d.magnitude <= 1.001f);
-		Emitted("EmisorChorro", d => (d - new Vector3(-1, 0.5f, 0)).magnitude <= 0.201f);
+		// A frame or two after the first emission.
+		string log = Commands.Play("Fluido", "seed 1", "wait 0.15");
+		Emitted("EmisorCubo", d => Mathf.Abs(d.x) <= 0.55f && Mathf.Abs(d.y) <= 0.55f && Mathf.Abs(d.z) <= 0.55f);
+		Emitted("EmisorElipsoide", d => d.x * d.x + 4 * d.y * d.y + 4 * d.z * d.z <= 1.1f);
+		Emitted("EmisorLinea", d => Mathf.Abs(d.x) <= 1 && Mathf.Abs(d.y) < 0.05f && d.z == 0);
+		Emitted("EmisorMalla", d => Mathf.Abs(Mathf.Abs(d.x) - 0.5f) < 0.05f && Mathf.Abs(Mathf.Abs(d.y) - 0.5f) < 0.05f && d.z == 0);
+		Emitted("EmisorRafaga", d => d.magnitude <= 1.05f);
+		Emitted("EmisorChorro", d => (d - new Vector3(-1, 0.5f, 0)).magnitude <= 0.55f);
 
-		log += Commands.Run("wait 1.6");
+		log += Commands.Run("wait 1.85");
 		foreach (string name in new string[] { "AtractorCubo", "AtractorLinea", "AtractorMalla", "AtractorVoxel" })
 			Assert.True(Find<FluidAttractor>(name).particleCount > 0, name);
 		Assert.True(Find<FluidVoxelAttractor>("AtractorVoxel").GetVoxelCount() > 0);

@@ -72,11 +72,10 @@ namespace BrireTix.Fluvio
 		private int m_ActiveParticleCount;
 
 		// Per pool slot: the position before the frame's solve, the time left before a pending
-		// despawn, the solid collider it touches and the triggers it has entered.
+		// despawn and the solid collider it touches.
 		private Vector3[] m_LastPositions = new Vector3[0];
 		private float[] m_DespawnTimes = new float[0];
 		private Collider[] m_Contacts = new Collider[0];
-		private List<Collider>[] m_Triggers = new List<Collider>[0];
 		#endregion
 
 		#region Unity Events
@@ -119,6 +118,10 @@ namespace BrireTix.Fluvio
 
 			Collide(ref timeStep);
 			DespawnTimed(dt);
+			// The emitters' lists hold copies: bring them up to the pool.
+			for (int i = 0; i < m_Emitters.Count; i++)
+				for (int j = 0; j < m_Emitters[i]._particles.Count; j++)
+					m_Emitters[i]._particles[j] = _particles[m_Emitters[i]._particles[j]._proxyID];
 
 			if (OnPostSolve != null) OnPostSolve(timeStep);
 		}
@@ -252,7 +255,6 @@ namespace BrireTix.Fluvio
 			System.Array.Resize(ref m_LastPositions, _particles.Count);
 			System.Array.Resize(ref m_DespawnTimes, _particles.Count);
 			System.Array.Resize(ref m_Contacts, _particles.Count);
-			System.Array.Resize(ref m_Triggers, _particles.Count);
 		}
 
 		/// <summary>
@@ -289,7 +291,6 @@ namespace BrireTix.Fluvio
 
 			m_DespawnTimes[i] = Mathf.Infinity;
 			m_Contacts[i] = null;
-			if (m_Triggers[i] != null) m_Triggers[i].Clear();
 
 			emitter._particles.Add(particle);
 			emitter._particleCount++;
@@ -454,8 +455,8 @@ namespace BrireTix.Fluvio
 
 		/// <summary>
 		/// Sweeps each particle from where it was before the solve to where it is now. Triggers on
-		/// the way get OnTriggerEnter once per particle; the first solid collider stops it at the
-		/// surface (the motion into the surface is dropped) and gets OnCollisionEnter when the
+		/// the way get OnTriggerEnter; the first solid collider stops it at the surface (the motion
+		/// into the surface is dropped, the rest slides along it) and gets OnCollisionEnter when the
 		/// particle starts touching it. The fluid's collision plugins hear Enter, Stay and Exit.
 		/// </summary>
 		private void Collide(ref FluvioTimeStep timeStep)
@@ -476,14 +477,16 @@ namespace BrireTix.Fluvio
 				{
 					if (hits[h].collider == own) continue;
 					if (!hits[h].collider.isTrigger) solid = hits[h];
-					else if (FirstEntry(i, hits[h].collider))
+					else
 						hits[h].collider.gameObject.SendMessage("OnTriggerEnter", own, SendMessageOptions.DontRequireReceiver);
 				}
 
 				Collider last = m_Contacts[i];
 				if (solid.collider != null)
 				{
-					particle._position = from + step * (Mathf.Max(0, solid.distance - k_SurfaceSkin) / length);
+					// Stopped at the surface, the rest of the step goes on along it.
+					Vector3 stop = from + step * (Mathf.Max(0, solid.distance - k_SurfaceSkin) / length), rest = particle._position - stop;
+					particle._position = stop + rest - solid.normal * Vector3.Dot(rest, solid.normal);
 					float into = Vector3.Dot(particle._velocity, solid.normal);
 					if (into < 0) particle._velocity -= solid.normal * into;
 					_particles[i] = particle;
@@ -505,14 +508,6 @@ namespace BrireTix.Fluvio
 					NotifyPlugins(Contact.Exit, new Collision(velocity));
 				}
 			}
-		}
-
-		private bool FirstEntry(int slot, Collider trigger)
-		{
-			if (m_Triggers[slot] == null) m_Triggers[slot] = new List<Collider>();
-			if (m_Triggers[slot].Contains(trigger)) return false;
-			m_Triggers[slot].Add(trigger);
-			return true;
 		}
 
 		private void NotifyPlugins(Contact contact, Collision collision)
