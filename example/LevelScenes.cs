@@ -60,6 +60,8 @@ public static class LevelScenes {
 		// The knob `Bar` slides on its track, x 10.3 to 11.8 (camera size 8 to 4); both on layer Zoom.
 		Build.Quad("barraZoom", new Vector3(11.05f, 16, 0.1f), 2, 0.3f, null, Scenes.ZOOM);
 		Build.Quad("Bar", new Vector3(11.425f, 16, 0), 0.5f, 0.8f, null, Scenes.ZOOM);
+		// Behind the HUD, an unseen collider on layer GUI over GUICamera's whole view: a drag that meets it pans.
+		Build.Quad("paneo", new Vector3(8, 20, 1), 14, 11, null, Scenes.GUI).GetComponent<Renderer>().enabled = false;
 		MeshRenderer fondo = Build.Quad("backG", new Vector3(10, 0, 2), 34, 12, null, 0, false).GetComponent<MeshRenderer>();
 		Build.Obj("Timer", Vector3.zero).AddComponent<TimerScript>();
 		BacteriasSoundController sonidos = Build.Obj("BacteriasSound", Vector3.zero).AddComponent<BacteriasSoundController>();

@@ -145,7 +145,7 @@ public static class Scenery {
 		return efecto;
 	}
 
-	/// <summary>The trampoline germ, the captain's arm frames, the GUI camera's zoom, a follower, scaled sky, a sign, the flipped camera and the fps overlay.</summary>
+	/// <summary>The trampoline germ, the captain's arm frames, the main camera's copy, a follower, scaled sky, a sign, the flipped camera and the fps overlay.</summary>
 	static void Ayudantes() {
 		BacteriaController modelo = GameObject.Find("Bacteria1").GetComponent<BacteriaController>();
 		GameObject trampolin = Build.Quad("BacteriaTrampolin", new Vector3(0, 2.6f, 0), 1, 1, null, 0, false);
@@ -164,10 +164,11 @@ public static class Scenery {
 		GameObject capitan = GameObject.Find("capitan");
 		capitan.AddComponent<ControladorSprite>().transformReferencia = GameObject.Find("apuntador").transform;
 
-		// CopiarCamara puts the GUI camera on its parent's origin, so the parent holds its place.
-		Transform guiCamara = GameObject.Find("GUICamera").transform;
-		guiCamara.parent = Build.Obj("GUI", guiCamara.position).transform;
-		guiCamara.gameObject.AddComponent<CopiarCamara>();
+		// CopiarCamara puts its camera on its parent's origin with the main camera's size: the main camera's box. GUICamera's view stays put.
+		Transform principal = Camera.main.transform;
+		Camera caja = Build.Camera("camaraCaja", principal.position, 5, 0);
+		caja.transform.parent = principal;
+		caja.gameObject.AddComponent<CopiarCamara>();
 
 		Build.Quad("cielo", new Vector3(10, 0, 3), 10, 4, null, 0, false).AddComponent<EscaleBackground>().backG = GameObject.Find("backG").GetComponent<MeshFilter>();
 		GameObject rotulo = Build.Quad("rotulo", new Vector3(-3, 4.4f, 1), 1.6f, 0.6f, null, 0, false);

@@ -56,4 +56,18 @@ public class LevelTests {
 		Assert.Equal(0, PlayerPrefs.GetInt(GameController.instance.NIVEL_MAX));
 		Assert.Equal(2, Lines(log, "level: Nivel-3"));
 	}
+
+	// The bar's knob dragged to its left end zooms out to size 8; a drag on the open sky pans 0.125 units a pixel.
+	[Fact]
+	public void DraggingTheZoomBarAndTheSkyZoomsAndPansTheCamera() {
+		Commands.Play("Nivel-1", "wait 0.2", "tap cerrar", "press Bar", "move 760 77", "move 740 77", "move 720 77",
+			"move 700 77", "move 680 77", "move 660 77", "release 660 77");
+		Assert.Equal(8f, Camera.main.orthographicSize, 3);
+		Commands.Run("press 600 500", "move 560 500", "move 520 500", "move 480 500", "release 480 500");
+		Assert.Equal(15f, Camera.main.transform.position.x, 3);
+
+		// Level 6 keeps the view on the background: x at most 27 less half the view's width at size 5.
+		Commands.Play("Nivel-6", "wait 0.2", "tap cerrar", "press 600 500", "move 100 500", "move 0 500", "release 0 500");
+		Assert.Equal(27 - 5 * 4 / 3f, Camera.main.transform.position.x, 2);
+	}
 }

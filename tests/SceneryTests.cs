@@ -85,10 +85,10 @@ public class SceneryTests {
 		}
 		Assert.True(alturas.Max() - alturas.Min() > 0.5f && alturas.Min() >= 2.6f && alturas.Max() <= 3.8f);
 
-		Camera gui = Find<Camera>("GUICamera");
+		Camera caja = Find<Camera>("camaraCaja");
 		Camera.main.orthographicSize = 7;
 		Commands.Run("wait 0.02");
-		Assert.Equal(7f, gui.orthographicSize);
+		Assert.Equal(7f, caja.orthographicSize);
 
 		// The sky scaled by the background's size on screen: 34 x 12 units at 76.8 pixels a unit, from the centre.
 		Assert.Equal(3.05f, Find<Transform>("cielo").localScale.x, 2);
