@@ -69,5 +69,14 @@ public class LevelTests {
 		// Level 6 keeps the view on the background: x at most 27 less half the view's width at size 5.
 		Commands.Play("Nivel-6", "wait 0.2", "tap cerrar", "press 600 500", "move 100 500", "move 0 500", "release 0 500");
 		Assert.Equal(27 - 5 * 4 / 3f, Camera.main.transform.position.x, 2);
+
+		// Level 6's bar stays where the drag leaves it, its zoom running to yVar; the level started
+		// again puts the camera back at its start, within the limits of its own view.
+		Commands.Run("press Bar", "move 760 77", "move 720 77", "release 720 77", "wait 0.1");
+		float barra = GameObject.Find("Bar").transform.position.x;
+		Assert.InRange(barra, 10.3f, 11.8f);
+		Assert.Equal(4 + (11.8f - barra) * (ControladorTouch.yVar - 4) / 1.5f, Camera.main.orthographicSize, 2);
+		Commands.Run("load Nivel-6", "wait 0.1");
+		Assert.Equal(0f, Camera.main.transform.position.x, 2);
 	}
 }

@@ -65,6 +65,7 @@ public class ControladorTouch : MonoBehaviour {
         // Level 6 is the only level with panning clamped to the background.
         if (GameController.instance.nivelEscogido == 6)
         {
+            Limites();
             Camera.main.transform.position = new Vector3(Mathf.Clamp(Camera.main.transform.position.x, limInfer.x, limSuper.x), Camera.main.transform.position.y, Camera.main.transform.position.z);
         }
 	}	
@@ -208,7 +209,7 @@ public class ControladorTouch : MonoBehaviour {
     {
         if (GameController.instance.nivelEscogido == 6)
         {
-            barritaZoom.position = new Vector3(-((Camera.main.orthographicSize - 4) * 3 / yVar - 11.8f), barritaZoom.position.y, barritaZoom.position.z);
+            barritaZoom.position = new Vector3(-((Camera.main.orthographicSize - 4) * 1.5f / (yVar - 4) - 11.8f), barritaZoom.position.y, barritaZoom.position.z);
         }
         else
         {
