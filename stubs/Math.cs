@@ -190,6 +190,7 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI, Infinity = float.PositiveInfinity, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
 		public static float Abs(float f) => Math.Abs(f);
+		public static float Sign(float f) => f >= 0 ? 1f : -1f;
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);

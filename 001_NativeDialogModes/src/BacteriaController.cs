@@ -61,7 +61,7 @@ public class BacteriaController : MonoBehaviour {
 	void Update () {
 		if ( moverseEnSuLugar ) {
 			// PingPong bobs the germ between its start position and the random offset.
-			myTransform.position = new Vector3( initialPos.x + Mathf.PingPong( Time.time * velocidad, randomPos.x ), initialPos.y + Mathf.PingPong( Time.time * velocidad, randomPos.y ), initialPos.z );
+			myTransform.position = new Vector3( initialPos.x + Mathf.Sign( randomPos.x ) * Mathf.PingPong( Time.time * velocidad, Mathf.Abs( randomPos.x ) ), initialPos.y + Mathf.Sign( randomPos.y ) * Mathf.PingPong( Time.time * velocidad, Mathf.Abs( randomPos.y ) ), initialPos.z );
 		}
 	}
 

@@ -23,7 +23,7 @@ using UnityEngine;
 	/**
 	 * 	@property inputType - Use this variable to specify which input type you desire to monitor
 	 */ 
-	public InputType inputType = InputType.MOUSE;
+	public InputType inputType = InputType.TOUCH;
 	
 	/// <summary>
 	/// Used both as the raycast length and as the length of the debug ray, so both always show the
@@ -98,7 +98,6 @@ using UnityEngine;
 		if (m_instance == null ) m_instance = this;
 		mainCamera = Camera.main;
 		guiLayer = 1 << LayerMask.NameToLayer("GUI");
-		inputType = InputType.TOUCH;
 	}
 	
 	void Start(){
@@ -218,8 +217,8 @@ using UnityEngine;
 					//send the message
 					if( OnInputExitBehaviours.ContainsKey( onTouchEndedCollider )) 
 						ExecuteMethods( OnInputExitBehaviours[onTouchEndedCollider], ON_INPUT_EXIT );
-					//if the finger start position collider == last cached collider
-					if( onTouchEndedCollider == (Collider)lastTouchColliders[touch.fingerId] )
+					//if the last cached collider (the finger start position collider when it never moved or rested) == ended collider
+					if( onTouchEndedCollider == (Collider)(lastTouchColliders.ContainsKey( touch.fingerId ) ? lastTouchColliders[touch.fingerId] : onTouchBeganColliders[touch.fingerId]) )
 						if( OnInputUpBehaviours.ContainsKey( onTouchEndedCollider ) )
 							ExecuteMethods( OnInputUpBehaviours[onTouchEndedCollider], ON_INPUT_UP );
 				}else{

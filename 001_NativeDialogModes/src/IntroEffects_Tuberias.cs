@@ -241,9 +241,9 @@ public class IntroEffects_Tuberias : MonoBehaviour
 		this.initialPosition = this.transform.position;
 		this.initialScale = this.transform.localScale;
 		
-		// Set cachedMaterial, if renderer exist.
+		// Set cachedMaterial, this renderer's own copy, if renderer exist.
 		if (null != this.renderer)
-			this.cachedMaterial = this.renderer.sharedMaterial;
+			this.cachedMaterial = this.renderer.material;
 		
 		// The initializer is chosen once, from the value of effect at Awake. Changing effect later
 		// has no effect on this until ShowUpMethod rebuilds the list. INVERSE_LINEAR_EASE has no
@@ -369,7 +369,7 @@ public class IntroEffects_Tuberias : MonoBehaviour
 		}
 
 		// Check if the effect has ended.
-		if ((this.myTransform.position - this.initialPosition).magnitude / this.initialPosition.magnitude < this.minError &&
+		if ((this.myTransform.position - this.initialPosition).magnitude / inverseSmoothEaseArgs.easeLength < this.minError &&
 		   showOffOnEndingEffect)
 		{
 			this.ShowOff();
@@ -504,7 +504,7 @@ public class IntroEffects_Tuberias : MonoBehaviour
 				// a later run starts from there.
 				ShowOff();
 				this.myTransform.position = Vector3.Lerp (this.initialPosition,
-			                                               this.initialPosition + (linearEaseArgs.direction * linearEaseArgs.easeLength),
+			                                               this.initialPosition + ((linearEaseArgs.isEffectLocal ? this.myTransform.TransformDirection(linearEaseArgs.direction) : linearEaseArgs.direction) * linearEaseArgs.easeLength),
 			                                           	   1f);
 				this.initialPosition = this.myTransform.position;
 			}
@@ -646,8 +646,8 @@ public class IntroEffects_Tuberias : MonoBehaviour
 
 		// The vector that we will use to check in which side of the frustum the camera is.
 		Vector3 future = myTransform.position - Vector3Object.ToVector3(destination);
-		// The easeLenth along with the local transform direction.
-		Vector3 easeVector = accelerationEaseArgs.easeLength * -transformRelativeDirection;
+		// The easeLenth along with the effect direction, local or global.
+		Vector3 easeVector = accelerationEaseArgs.easeLength * -(accelerationEaseArgs.isEffectLocal ? transformRelativeDirection : accelerationEaseArgs.direction.normalized);
 		// Gets if the vectors are the same, this means if the camera is behind the canvas.
 		float check = Vector3.Dot(future, easeVector);
 		if (check < 0f && showOffOnEndingEffect)

@@ -38,7 +38,7 @@ public struct XMLSprite : IXMLSprite {
 		// point.
 		int resolution = System.Convert.ToInt32(((XMLNode)resolutionNodeList[0]).GetValue("_text"));
 		
-		Mesh mesh = attachedGameObject.GetComponent<MeshFilter>().mesh;
+		Mesh mesh = attachedGameObject.GetComponent<MeshFilter>() ? attachedGameObject.GetComponent<MeshFilter>().mesh : null;
 		
 		// Check to see if the gameObject has a mesh to manipulate
 		if(!mesh){
@@ -95,7 +95,7 @@ public struct XMLSprite : IXMLSprite {
 		XMLNodeList resolutionNodeList = nodeGameObject.GetNodeList("resolution");
 		int resolution = System.Convert.ToInt32(((XMLNode)resolutionNodeList[0]).GetValue("_text"));
 		
-		Mesh mesh = gameObject.GetComponent<MeshFilter>().mesh;
+		Mesh mesh = gameObject.GetComponent<MeshFilter>() ? gameObject.GetComponent<MeshFilter>().mesh : null;
 
 		// Check to see if the gameObject has a mesh to manipulate
 		if(!mesh){
@@ -106,8 +106,8 @@ public struct XMLSprite : IXMLSprite {
 		
 		if(invert){
 			for(int i=0; i<newUVs.Length; i++){
-				newUVs[i] = new Vector2(newUVs[i].x * -1 * width / resolution + (_x + width)/resolution,
-					  					newUVs[i].y * -1 * height / resolution + (-1 * _y / resolution));
+				newUVs[i] = new Vector2(newUVs[i].x * width / resolution + (_x)/resolution,
+					  					newUVs[i].y * height / resolution + (_y / resolution));
 			}
 			
 		}else{

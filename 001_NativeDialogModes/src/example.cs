@@ -23,8 +23,8 @@ public class example : MonoBehaviour
     {
         Matrix4x4 m = GetComponent<Camera>().projectionMatrix;
    
-        // Flips horizontally every frame, so the sign toggles each frame.
-        m *= Matrix4x4.Scale(new Vector3(-1, 1, 1));
+        // Mirrors horizontally: x's scale is kept negative, so the mirror holds from frame to frame.
+        m[0, 0] = -Mathf.Abs(m[0, 0]);
  
         GetComponent<Camera>().projectionMatrix = m;  
     }   
