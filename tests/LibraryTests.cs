@@ -89,6 +89,19 @@ public class LibraryTests {
 		Assert.Empty(Commands.Run("wait 0.1", "gui").Trim());
 	}
 
+	// A text button of the default size is a 40 px square that takes the tap.
+	[Fact]
+	public void ATextButtonOfTheDefaultSizeCanBeTapped() {
+		Commands.Play("Dialogos", "wait 1");
+		GUIButton boton = Find<GUIGroup>("ObjetivoNivel1_Dialog").guiButtons[0];
+		boton.type = GUIElementType.TEXT;
+		boton.text = "Aceptar";
+		boton.rect.size = 400;
+		Assert.Contains("Button \"Aceptar\" (412, 500, 40, 40)", Commands.Run("wait 0.1", "gui"));
+		Commands.Run("tap 430 250");
+		Assert.False(Find<SimpleDialog>("ObjetivoNivel1_Dialog").active);
+	}
+
 	// The sheet frame (x, y) a quad shows: its first UV is ((x + 128) / 1024, -y / 1024).
 	static Vector2 Frame(string name) {
 		Vector2 uv = GameObject.Find(name).GetComponent<MeshFilter>().mesh.uv[0];
@@ -114,6 +127,11 @@ public class LibraryTests {
 		Assert.Equal(new Vector2(256, 256), Frame("PowerUpButton3_Player1"));
 		Commands.Run("wait 1");
 		Assert.Equal(new Vector2(256, 0), Frame("PowerUpButton3_Player1"));
+
+		// A clip of one frame ping-pongs on that frame.
+		Find<AnimationXMLComponentEnhanced>("PowerUpFX1_Player1").PingPong("default", 1);
+		Assert.DoesNotContain("Exception", Commands.Run("wait 0.1"));
+		Assert.Equal(new Vector2(0, 768), Frame("PowerUpFX1_Player1"));
 	}
 
 	[Fact]

@@ -31,7 +31,7 @@ public class AnimationXMLComponentEnhanced : MonoBehaviour {
 		XMLNodeList animationList = xmlResult.GetNodeList("Animation>0>AnimationClip");
 		
 		int count = animationList.Count;
-		if(count < 0){
+		if(count < 1){
 			notAnimationsFound = true;
 			return;
 		}

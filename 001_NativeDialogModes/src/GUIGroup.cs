@@ -216,9 +216,9 @@ public class GUIGroup : MonoBehaviour
 					
 					if(guiElement.text != string.Empty && guiElement.rect.useRelativePositions == false && ((GUIButton)guiElement).type == GUIElementType.TEXT)
 					{
-						// Text buttons are sized as size/1000 only, so the default of 400 gives a
-						// 0.4 px rect.
-						if(GUI.Button(GUIGroup.AlignedRect((new Rect(guiElement.rect.x, guiElement.rect.y, guiElement.rect.size / 1000, guiElement.rect.size / 1000)), guiElement.alignment), guiElement.text, buttonsStyle))
+						// Text buttons are sized as size/10, as text labels are, so the default of
+						// 400 gives a 40 px square.
+						if(GUI.Button(GUIGroup.AlignedRect((new Rect(guiElement.rect.x, guiElement.rect.y, guiElement.rect.size / 10, guiElement.rect.size / 10)), guiElement.alignment), guiElement.text, buttonsStyle))
 						{
 							if(PressedButton != null && GUIController.instance.state == ControllerState.IDLE)
 							{
@@ -240,7 +240,7 @@ public class GUIGroup : MonoBehaviour
 					
 					if(guiElement.text != string.Empty && guiElement.rect.useRelativePositions == true && ((GUIButton)guiElement).type == GUIElementType.TEXT)
 					{
-						if(GUI.Button(GUIGroup.AlignedRect((new Rect(guiElement.rect.relativeX * Screen.width, guiElement.rect.relativeY * Screen.height, guiElement.rect.size / 1000, guiElement.rect.size / 1000)), guiElement.alignment), guiElement.text, buttonsStyle))
+						if(GUI.Button(GUIGroup.AlignedRect((new Rect(guiElement.rect.relativeX * Screen.width, guiElement.rect.relativeY * Screen.height, guiElement.rect.size / 10, guiElement.rect.size / 10)), guiElement.alignment), guiElement.text, buttonsStyle))
 						{
 							if(PressedButton != null && GUIController.instance.state == ControllerState.IDLE)
 							{
@@ -272,7 +272,7 @@ public class GUIGroup : MonoBehaviour
                         
 					    if(((GUILabel)guiElement).type == GUIElementType.TEXT)
 					    {
-						    if(guiElement.text != string.Empty || guiElement.text != null)
+						    if(guiElement.text != string.Empty && guiElement.text != null)
 						    {
 							    if(guiElement.rect.useRelativePositions == false)
 							    {
@@ -282,7 +282,7 @@ public class GUIGroup : MonoBehaviour
 							    }
 						    }
 						    
-						    if(guiElement.text != string.Empty || guiElement.text != null)
+						    if(guiElement.text != string.Empty && guiElement.text != null)
 						    {
 							    if(guiElement.rect.useRelativePositions == true)
 							    {

@@ -76,7 +76,7 @@ public struct XMLAnimationPingPong : IXMLAnimation {
 			UpdateUVs();
 			
 			if(rewind){
-				_currentFrame --;
+				_currentFrame = Mathf.Max(_currentFrame - 1, 0);
 			}else{
 				_currentFrame ++;
 			}
