@@ -21,7 +21,14 @@ public class MiniGameTests {
 	[Fact]
 	public void AritmeticaTwoRightSumsLoadTheNextLevel() {
 		string log = Commands.Play("Aritmetica", "seed 1", "wait 7");
-		log += Commands.Run("tap numero" + Suma(), "wait 13");
+		// The right tile goes to the middle and circles there, on an ellipse 0.22 by 0.08 round it.
+		Transform tile = GameObject.Find("numero" + Suma()).transform;
+		log += Commands.Run("tap numero" + Suma(), "wait 2");
+		for (int i = 0; i < 20; i++) {
+			log += Commands.Run("wait 0.1");
+			Assert.True(Vector3.Distance(tile.position, new Vector3(0, 0.5f, tile.position.z)) <= 0.23f, tile.position.ToString());
+		}
+		log += Commands.Run("wait 9");
 		log += Commands.Run("tap numero" + Suma(), "wait 12");
 		Assert.Equal(2, Lines(log, "Es la correcta"));
 		Assert.Contains("sound: victoria", log);
@@ -64,6 +71,11 @@ public class MiniGameTests {
 	[Fact]
 	public void LenguajeTwoRightNumbersLoadTheNextLevel() {
 		string log = Commands.Play("Lenguaje", "seed 5", "wait 10");
+		// A number germ placed left of where it stops hops in from there.
+		GameObject otra = Build.Quad("otra", new Vector3(-8, 3, -5), 1, 1, null, 0, false);
+		otra.AddComponent<BacteriaNumero>().stopAt = -6;
+		log += Commands.Run("wait 1");
+		Assert.InRange(otra.transform.position.x, -6f, -5.9f);
 		log += Commands.Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 12");
 		log += Commands.Run("tap bacteria" + Find<ControladorJuego>("ControladorJuego").numeroPreguntado, "wait 13");
 		Assert.Equal(2, Lines(log, "Correcto"));

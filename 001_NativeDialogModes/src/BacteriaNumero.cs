@@ -46,9 +46,8 @@ public class BacteriaNumero : MonoBehaviour {
 		lastScale = initialScale*0.75f;
 		
 		transform.localScale = lastScale;
-		// The x position is mirrored, so an object placed at x=5 restarts at x=-5 on its first
-		// hop.
-		posX = -transform.position.x;
+		// Hops go on from wherever the object is, such as where ControladorJuego releases it.
+		posX = transform.position.x;
 		posY = transform.position.y;
 		saltar = false;
 	}
@@ -86,7 +85,7 @@ public class BacteriaNumero : MonoBehaviour {
 	}
 
 	void Saltar() {
-		posX += 0.05f;
+		posX = transform.position.x + 0.05f;
 		// This is a sine hop with a period of one unit of x, advanced 0.05 per frame.
 		posY += Mathf.Sin(2 * Mathf.PI * posX)*0.07f;
 		transform.position = new Vector3(posX,posY,-9);

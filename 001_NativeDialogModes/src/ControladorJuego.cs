@@ -120,7 +120,7 @@ public class ControladorJuego : MonoBehaviour {
 		// NuevoJuego restores before the next round.
 		for(int a = 0; a < numerosRevueltos.Length; a++)
 		{
-			numRndm = UnityEngine.Random.Range(1,numeros.Length);
+			numRndm = UnityEngine.Random.Range(0,numeros.Length);
 			
 			while(numerosRevueltos[numRndm] != 0)
 			{
@@ -259,7 +259,7 @@ public class ControladorJuego : MonoBehaviour {
 	
 	void SacarCapitan()
 	{
-		capitan.Translate(Vector3.left*Time.deltaTime*20);
+		capitan.Translate(Vector3.right*Time.deltaTime*20);
 		if(capitan.position.x > 20)
 		{
 			CDelegate -= SacarCapitan;

@@ -122,7 +122,7 @@ public class ControladorVisual : MonoBehaviour {
 		// restores.
 		for(int a = 0; a < bacteriasRevueltas.Length; a++)
 		{
-			numRndm = UnityEngine.Random.Range(1,bacterias.Length);
+			numRndm = UnityEngine.Random.Range(0,bacterias.Length);
 			
 			while(bacteriasRevueltas[numRndm] != 0)
 			{
@@ -232,7 +232,7 @@ public class ControladorVisual : MonoBehaviour {
 	void SacarCapitan()
 	{
 		// Moves at 20 units per second until past x 20, then the captain is destroyed.
-		capitan.Translate(Vector3.left*Time.deltaTime*20);
+		capitan.Translate(Vector3.right*Time.deltaTime*20);
 		if(capitan.position.x > 20)
 		{
 			VDelegate -= SacarCapitan;

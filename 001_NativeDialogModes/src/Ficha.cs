@@ -145,10 +145,10 @@ public class Ficha : MonoBehaviour {
 		
 		tempR = myTransform.position;
 		tt += 3.5f*Time.deltaTime;
-		// Circles in place around the current position on a flattened ellipse: 0.22 wide by 0.08
+		// Circles around the position the move ended on, on a flattened ellipse: 0.22 wide by 0.08
 		// tall.
-		tempR.x += rad*Mathf.Cos(tt)*0.55f;
-		tempR.y += rad*Mathf.Sin(tt)*0.2f;
+		tempR.x = target.x + rad*Mathf.Cos(tt)*0.55f;
+		tempR.y = target.y + rad*Mathf.Sin(tt)*0.2f;
 		
 		myTransform.position = tempR;
 	}
