@@ -1,6 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using BrireTix.Fluvio;
+using BrireTix.Fluvio.Attractors;
+using BrireTix.Fluvio.BroadPhase;
 using BrireTix.Fluvio.Emitters;
+using BrireTix.Fluvio.ObjectModel;
+using BrireTix.Fluvio.Plugins;
+using BrireTix.Fluvio.Solvers;
 using UnityEngine;
 using Xunit;
 
@@ -128,5 +135,43 @@ public class FluidTests
 		Engine.Run(0.1f);
 		Assert.Equal(0, fluid.activeParticleCount);
 		Assert.Equal(0, emitter.particleCount);
+	}
+
+	class Hits : List<int>, IFluidTreeQueryCallback
+	{
+		public bool FluidTreeQueryCallback(int particleProxyID) { Add(particleProxyID); return true; }
+	}
+
+	[Fact]
+	public void BroadPhaseQueriesFindTheNearestPointsAndCells()
+	{
+		var points = new Vector3[] { new Vector3(5, 0, 0), new Vector3(1, 0.2f, 0), new Vector3(3, 0, 0), new Vector3(0, 0, 0), new Vector3(4, 0.1f, 0), new Vector3(2, 0, 0) };
+		KdTree tree = KdTree.MakeFromPoints(3, points);
+		Assert.Equal(new int[] { 3, 1, 5 }, tree.FindNearest(new Vector3(0.2f, 0, 0), 3));
+		Assert.Equal(new int[] { 0, 4, 2, 5 }, tree.FindNearest(new Vector3(6, 0, 0), 4));
+		// Within a limit: only what lies inside it, and -1 for a point with nothing near.
+		Assert.Equal(new int[] { 3, 1, -1 }, tree.FindNearest(new Vector3(0.2f, 0, 0), 3, 1.5f));
+		Assert.Equal(-1, tree.FindNearest(new Vector3(0, 9, 0), 1f));
+		Assert.Equal(2, tree.FindNearest(new Vector3(3.1f, 0, 0)));
+
+		// Below the grid's corner is its first cell, not its last.
+		var grid = new IndexGrid<int>(Vector3.zero, 1, 10, 10, 1, 4, false);
+		Vector3 below = new Vector3(-1.5f, 0.5f, 0), first = new Vector3(0.5f, 0.5f, 0);
+		Assert.Equal(grid.GetIndex(ref first), grid.GetIndex(ref below));
+
+		// Removing a proxy renumbers the later ones, in the grid too.
+		Load(Vector3.zero, Vector3.zero, 3);
+		Engine.Frame();
+		var broadPhase = new FluidIndexGrid(fluid);
+		foreach (float x in new float[] { 0, 5, 10 })
+		{
+			var at = new Vector3(x, 0, 0);
+			broadPhase.AddProxy(ref at);
+		}
+		broadPhase.RemoveProxy(0);
+		var hits = new Hits();
+		var there = new Vector3(10, 0, 0);
+		broadPhase.Query(hits, ref there, 1);
+		Assert.Equal(new int[] { 1 }, hits);
 	}
 }

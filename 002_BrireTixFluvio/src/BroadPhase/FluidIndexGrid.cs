@@ -165,12 +165,19 @@ namespace BrireTix.Fluvio.BroadPhase
 		
 		public void RemoveProxy(int ID)
 		{
-			// RemoveAt shifts every later proxy down by one slot in these lists.
+			// RemoveAt shifts every later proxy down by one slot in these lists, so the grid takes
+			// each of them again under its new ID.
 			if (ID < m_Proxies.Count) m_Proxies.RemoveAt(ID);
 			if (ID < m_Indices.Count)
 			{
 				m_Grid.Remove(ID, m_Indices[ID]);
 				m_Indices.RemoveAt(ID);
+				for (int i = ID; i < m_Indices.Count; ++i)
+				{
+					m_Grid.Remove(i + 1, m_Indices[i]);
+					var position = m_Proxies[i];
+					m_Indices[i] = m_Grid.Add(i, ref position);
+				}
 			}
 			if (ID < m_OldPositions.Count)
 			{

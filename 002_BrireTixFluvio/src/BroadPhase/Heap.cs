@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace BrireTix.Fluvio.BroadPhase
 {
     /// <summary>
-    /// Array-backed binary heap ordered so the smallest key sits at index 0; keys and items are
+    /// Array-backed binary heap ordered so the largest key sits at index 0; keys and items are
     /// kept in parallel lists. The optional hash set only supports Contains.
     /// </summary>
     class BinaryHeap<TKey, TValue> : IEnumerable<TValue> where TKey : IComparable<TKey>
@@ -101,9 +101,9 @@ namespace BrireTix.Fluvio.BroadPhase
 
             if (mUseHashSet) mHash.Add(newItem);
 
-            // Sift-up: larger parents move down until the new key's slot is found; the parent of i
+            // Sift-up: smaller parents move down until the new key's slot is found; the parent of i
             // is (i-1)>>1, e.g. 5 -> 2.
-            while (i > 0 && mKeys[(i - 1) >> 1].CompareTo(key) > 0)     
+            while (i > 0 && mKeys[(i - 1) >> 1].CompareTo(key) < 0)     
             {
                 mKeys[i] = mKeys[(i - 1) >> 1];
                 mItems[i] = mItems[(i - 1) >> 1];
@@ -125,8 +125,8 @@ namespace BrireTix.Fluvio.BroadPhase
         }
 
         /// <summary>
-        /// Returns the root key, which is the smallest key, despite the name; this is why the
-        /// neighbour search sees a nearest distance rather than a worst one.
+        /// Returns the root key, which is the largest key; the neighbour search reads it as the
+        /// worst distance it holds.
         /// </summary>
         public TKey MaxPriority()
         {
@@ -166,12 +166,12 @@ namespace BrireTix.Fluvio.BroadPhase
                 while (i < mItems.Count / 2)
                 {
                     int child = (i << 1) + 1;
-                    // Picks the smaller of the two children; child+1 exists only when child <
+                    // Picks the larger of the two children; child+1 exists only when child <
                     // Count-1.
-                    if (child < (mItems.Count - 1) && mKeys[child].CompareTo(mKeys[child + 1]) > 0)
+                    if (child < (mItems.Count - 1) && mKeys[child].CompareTo(mKeys[child + 1]) < 0)
                         child++;
 
-                    if (mKeys[child].CompareTo(k) >= 0)
+                    if (mKeys[child].CompareTo(k) <= 0)
                         break;
 
                     mKeys[i] = mKeys[child];

@@ -110,7 +110,8 @@ namespace BrireTix.Fluvio.BroadPhase
 
 		/// <summary>
 		/// Positions outside the grid are clamped into the border cells, so outlying objects
-		/// collect in the edge buckets.
+		/// collect in the nearest edge buckets; the cell is clamped before the byte cast, which
+		/// would wrap a negative or large one.
 		/// </summary>
 		public int GetIndex(ref Vector3 position)
 		{
@@ -131,17 +132,17 @@ namespace BrireTix.Fluvio.BroadPhase
 
 		private byte GetXIndex(ref Vector3 position, ref Vector3 offset, float cellSpace, byte width)
 		{
-			return Clamp((byte)((position.x - offset.x) / cellSpace), 0, (byte)(width - 1));
+			return Clamp((byte)Mathf.Clamp((position.x - offset.x) / cellSpace, 0, byte.MaxValue), 0, (byte)(width - 1));
 		}
 
 		private byte GetYIndex(ref Vector3 position, ref Vector3 offset, float cellSpace, byte height)
 		{
-			return Clamp((byte)((position.y - offset.y) / cellSpace), 0, (byte)(height - 1));
+			return Clamp((byte)Mathf.Clamp((position.y - offset.y) / cellSpace, 0, byte.MaxValue), 0, (byte)(height - 1));
 		}
 
 		private byte GetZIndex(ref Vector3 position, ref Vector3 offset, float cellSpace, byte depth)
 		{
-			return Clamp((byte)((position.z - offset.z) / cellSpace), 0, (byte)(depth - 1));
+			return Clamp((byte)Mathf.Clamp((position.z - offset.z) / cellSpace, 0, byte.MaxValue), 0, (byte)(depth - 1));
 		}
 
 		private int GetIndex(byte x, byte y, byte z, byte w, byte dh)
@@ -166,10 +167,10 @@ namespace BrireTix.Fluvio.BroadPhase
 
 		private Bounds GetBoundingBox(byte x, byte y, byte z, float cellSpace, ref Vector3 offset)
 		{
-			// Find the point of origin.
-			var newX = x * cellSpace;
-			var newY = y * cellSpace;
-			var newZ = z * cellSpace;
+			// Find the cell's centre.
+			var newX = (x + 0.5f) * cellSpace;
+			var newY = (y + 0.5f) * cellSpace;
+			var newZ = (z + 0.5f) * cellSpace;
 			// Add offset back on.
 			var pos = new Vector3(newX, newY, newZ) + offset;
 			// Create a 3D cube showing the bucket.

@@ -210,8 +210,7 @@ namespace BrireTix.Fluvio.BroadPhase
         }
 
         /// <summary>
-        /// Single nearest neighbour within maxSqrDistance. With a finite limit and no point inside
-        /// it the list stays empty and RemoveRoot throws.
+        /// Single nearest neighbour within maxSqrDistance, or -1 when no point lies inside it.
         /// </summary>
         public int FindNearest(Vector3 position, float maxSqrDistance)
         {
@@ -227,7 +226,7 @@ namespace BrireTix.Fluvio.BroadPhase
 
             this.K_NN(position, HyperRect.Infinite, maxSqrDistance, 0, rootNeighborList);
 
-            return rootNeighborList.RemoveRoot().pivotIndex;
+            return rootNeighborList.Count > 0 ? rootNeighborList.RemoveRoot().pivotIndex : -1;
         }
 
 
@@ -246,7 +245,7 @@ namespace BrireTix.Fluvio.BroadPhase
 
         /// <summary>
         /// Fills result with up to len nearest point indices and pads with -1 when fewer are found.
-        /// The heap keeps the smallest distance at the root, so results come out nearest first.
+        /// The heap keeps the farthest at the root, so results are filled from the back, nearest first.
         /// </summary>
         public void FindNearest(Vector3 position, int[] result, int len, float maxSqrDistance)
         {
@@ -260,8 +259,9 @@ namespace BrireTix.Fluvio.BroadPhase
 
             K_NN(position, HyperRect.Infinite, maxSqrDistance, 0, rootNeighborList);
 
-            for (int i = 0; i < len; i++)
-                if (rootNeighborList.Count > 0)
+            int found = rootNeighborList.Count;
+            for (int i = len - 1; i >= 0; i--)
+                if (i < found)
                     result[i] = rootNeighborList.RemoveRoot().pivotIndex;
                 else
                     result[i] = -1;
@@ -329,21 +329,16 @@ namespace BrireTix.Fluvio.BroadPhase
             // in the region is considered.
             if (Vector3.Distance(closestPointNearHr, position) < Mathf.Sqrt(maxSqrDist))
             {
-                if (sqrDist < newSqrDist)
+                // maxSqrDist is both the caller's limit and, once the list is full, its farthest
+                // entry; a full list gives that entry up for this nearer node.
+                if (sqrDist < maxSqrDist)
                 {
                     newSqrDist = sqrDist;
                     if (neighbors.MaxCapacity)
-                    {
-                        maxSqrDist = neighbors.MaxPriority();
-                    }
-                    else
-                    {
-                        // This node is inserted only while the list has room; once full, the list
-                        // is never replaced into here, so entries are kept in insertion order, not
-                        // trimmed to the nearest k.
-                        neighbors.Insert(newSqrDist, this);
-                        maxSqrDist = float.MaxValue;
-                    }
+                        neighbors.RemoveRoot();
+                    neighbors.Insert(newSqrDist, this);
+                    if (neighbors.MaxCapacity)
+                        maxSqrDist = Mathf.Min(maxSqrDist, neighbors.MaxPriority());
                 }
 
                 if (farTree != null && farTree.enabled)
