@@ -174,4 +174,36 @@ public class FluidTests
 		broadPhase.Query(hits, ref there, 1);
 		Assert.Equal(new int[] { 1 }, hits);
 	}
+
+	[Fact]
+	public void TheSolverKeepsNeighboursCurrentAndVelocitiesPointingOn()
+	{
+		// The viscosity kernel's gradient is its weight's slope.
+		var kernel = new ViscosityKernel(1f);
+		Vector3 near = new Vector3(0.495f, 0, 0), far = new Vector3(0.505f, 0, 0), at = new Vector3(0.5f, 0, 0);
+		float slope = (kernel.Calculate(ref far) - kernel.Calculate(ref near)) / 0.01f;
+		Assert.True(Mathf.Abs(slope - kernel.CalculateGradient(ref at).x) < 0.05f, slope + " vs " + kernel.CalculateGradient(ref at).x);
+
+		// Without a broad phase, a neighbour that has gone away is dropped.
+		Load(Vector3.zero, Vector3.zero, 2);
+		emitter.emit = false;
+		fluid._broadPhase = null;
+		emitter.EmitOne(new Vector3(0, 0, 0), Vector3.zero);
+		emitter.EmitOne(new Vector3(0.3f, 0, 0), Vector3.zero);
+		Engine.Frame();
+		Assert.Contains(1, fluid._particles[0]._neighbors);
+		FluidParticle gone = fluid._particles[1];
+		gone._position = new Vector3(5, 0, 0);
+		fluid._particles[1] = gone;
+		Engine.Frame();
+		Assert.DoesNotContain(1, fluid._particles[0]._neighbors);
+
+		// Far above the limit, a dampen of 0.5 keeps half the excess speed, in its direction.
+		Load(Vector3.zero, Vector3.zero, 1);
+		emitter.emit = false;
+		Build.Set(fluid, "m_VelocityDampen", 0.5f);
+		emitter.EmitOne(Vector3.zero, new Vector3(30000, 0, 0));
+		Engine.Frame();
+		Assert.True(Particles()[0].position.x > 2 * fluid.velocityLimit, "x " + Particles()[0].position.x);
+	}
 }

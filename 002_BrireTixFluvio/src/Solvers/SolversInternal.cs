@@ -235,14 +235,15 @@ namespace BrireTix.Fluvio.Solvers
                 {
                     // legacy neighbor iteration (burns CPU like no tomorrow)
                     int n = 0;
-                    // This fallback is O(n²) and stops at maxInteractions. Unlike the broad-phase
-                    // path, it does not clear the leftover slots, and it does not check that n
-                    // stays below _neighbors.Length.
-                    for (j = 0; j < m_Fluid._particles.Count && n < m_Fluid.maxInteractions; j++)
+                    // This fallback is O(n²) and stops at maxInteractions or a full _neighbors;
+                    // as in the broad-phase path, the slots after the last hit are marked -1.
+                    for (j = 0; j < m_Fluid._particles.Count && n < m_Fluid.maxInteractions && n < m_QueryParticle._neighbors.Length; j++)
                     {
                         if (i != j && (m_QueryParticle._position - m_Fluid._particles[j]._position).sqrMagnitude <= m_CellSpace2Sq)
                             m_QueryParticle._neighbors[n++] = j;
                     }
+                    for (; n < m_QueryParticle._neighbors.Length; n++)
+                        m_QueryParticle._neighbors[n] = -1;
                 }
 
                 m_Fluid._particles[i] = m_QueryParticle;
@@ -457,8 +458,9 @@ namespace BrireTix.Fluvio.Solvers
                 // dampen velocity
                 particle._velocity *= Mathf.Clamp01(1.0f - timeStep.dt_iter * m_Fluid.damping);
 
+                // Above the limit, velocityDampen takes that share of the excess speed away.
                 if (particle._velocity.sqrMagnitude > m_Fluid.velocityLimit * m_Fluid.velocityLimit)
-                    particle._velocity = Vector3.ClampMagnitude(particle._velocity, m_Fluid.velocityLimit + (m_Fluid.velocityLimit - particle._velocity.magnitude) * (1 - Mathf.Clamp01(m_Fluid.velocityDampen)));
+                    particle._velocity = Vector3.ClampMagnitude(particle._velocity, m_Fluid.velocityLimit + (particle._velocity.magnitude - m_Fluid.velocityLimit) * (1 - Mathf.Clamp01(m_Fluid.velocityDampen)));
 
                 // extrapolate the new position
                 particle._position += particle._velocity;

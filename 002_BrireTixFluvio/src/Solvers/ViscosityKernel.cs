@@ -61,9 +61,9 @@ namespace BrireTix.Fluvio.Solvers
 			var invDistance = Mathf.Sqrt(distanceSqr);
 			var invDistance3 = invDistance * invDistance * invDistance;
 
-			//∇w(r) = e * (-3 * r / (2 * h^3) + 2 / h^2 + h / (2 * r^3))
+			//∇w(r) = e * (-3 * r / (2 * h^3) + 2 / h^2 - h / (2 * r^3))
 			var scalarFactor = _factor * (-3.0f * invDistance / (2 * _kernelSize3) +
-			                              2.0f / _kernelSizeSq +
+			                              2.0f / _kernelSizeSq -
 			                              _kernelSize / (2 * invDistance3));
 			// Grad = scalarFactor * distance
 			return new Vector3(distance.x * scalarFactor, distance.y * scalarFactor, distance.z * scalarFactor);
