@@ -206,4 +206,42 @@ public class FluidTests
 		Engine.Frame();
 		Assert.True(Particles()[0].position.x > 2 * fluid.velocityLimit, "x " + Particles()[0].position.x);
 	}
+
+	[Fact]
+	public void EmittersStepFlatBoxesAndStopWhenDetachedOrHidden()
+	{
+		// A flat cube emitter's uniform points still step over the box.
+		FluidCubeEmitter cube = null;
+		Load(Vector3.zero, Vector3.zero, 1, () => cube = new GameObject("Cube").AddComponent<FluidCubeEmitter>());
+		cube.emit = false;
+		cube.dimensions = new Vector3(0, 1, 1);
+		cube.uniform = true;
+		cube.spacing = 0.25f;
+		for (int i = 0; i < 3; i++) cube.EmitOne();
+		Assert.Equal(3, cube.particles.Select(p => p.position).Distinct().Count());
+
+		// Taken off its fluid, it is disabled and emits nothing.
+		cube.fluid = null;
+		Assert.False(cube.enabled);
+		cube.EmitOne();
+		cube.EmitOne(Vector3.zero, Vector3.zero);
+		Assert.Equal(0, fluid.activeParticleCount);
+
+		// A hidden parent stops the emission.
+		Load(Vector3.zero, new Vector3(600, 0, 0), 5);
+		var holder = new GameObject("Holder");
+		holder.transform.parent = fluid.transform;
+		emitter.transform.parent = holder.transform;
+		holder.SetActive(false);
+		Engine.Run(0.5f);
+		Assert.Equal(0, fluid.activeParticleCount);
+
+		// Editor optimization divides a batch, but not to nothing.
+		Load(Vector3.zero, new Vector3(600, 0, 0), 8);
+		fluid._editorOptimization = true;
+		fluid._editorDownsample = 4;
+		emitter.emission = 3;
+		Engine.Run(0.5f);
+		Assert.Equal(2, emitter.particleCount);
+	}
 }

@@ -40,8 +40,11 @@ namespace BrireTix.Fluvio.Emitters
 		{
 			if (m_Uniform)
 			{
+				// A flat x has one column, so y steps every particle.
 				if (m_Dimensions.x != 0f)
 				    m_X += spacing / m_Dimensions.x;
+				else
+				    m_X = 0.5f;
 
 				if (m_X >= 0.5f)
 				{

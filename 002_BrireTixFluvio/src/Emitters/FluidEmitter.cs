@@ -198,8 +198,8 @@ namespace BrireTix.Fluvio.Emitters
         /// </summary>
         internal void UpdateEmitter(ref FluvioTimeStep timeStep)
         {
-            // activeSelf checks only this GameObject, not its parents.
-            if (!enabled || !gameObject.activeSelf)
+            // activeInHierarchy is false too when a parent is inactive, as after OnDisable.
+            if (!enabled || !gameObject.activeInHierarchy)
                 return;
 
             if (m_EmitterTime < m_InitialDelay)
@@ -233,12 +233,12 @@ namespace BrireTix.Fluvio.Emitters
 
                             // Editor optimization divides both the cap and the batch size by the
                             // downsample factor. For example, 100 max with a factor of 4 gives 25.
-                            // A batch of 1 is never divided, so it cannot become 0.
+                            // A batch is never divided below 1.
                             int max = m_Fluid._editorOptimization ? maxParticles / m_Fluid._editorDownsample : maxParticles;
 
                             if (particleCount < max)
                             {
-                                int emitCount = (m_Fluid._editorOptimization && emission > 1) ? emission / m_Fluid._editorDownsample : emission;
+                                int emitCount = (m_Fluid._editorOptimization && emission > 1) ? Mathf.Max(1, emission / m_Fluid._editorDownsample) : emission;
 
                                 for (int i = 0; i < emitCount; i++)
                                 {
@@ -337,8 +337,8 @@ namespace BrireTix.Fluvio.Emitters
                 return m_Fluid;
             }
 
-            // The fluid is detached first. Assigning null keeps the old m_Fluid reference and only
-            // clears the id.
+            // The fluid is detached first. Assigning null leaves the emitter without a fluid, and
+            // disabled.
             set
             {
                 if (m_Fluid != null)
@@ -350,9 +350,11 @@ namespace BrireTix.Fluvio.Emitters
                 if (value != null)
                 {
                     _emitterID = value.AddEmitter(this);
-
-                    m_Fluid = value;
                 }
+
+                m_Fluid = value;
+                if (value == null)
+                    enabled = false;
             }
         }
 
@@ -361,6 +363,9 @@ namespace BrireTix.Fluvio.Emitters
         /// </summary>
         public void EmitOne()
         {
+            if (m_Fluid == null)
+                return;
+
             // When the fluid's pool is fully active, the emitter's cap is raised by one and more
             // particles are allocated before spawning.
             EmitOne(m_Fluid._particles.Count == m_Fluid.activeParticleCount);
@@ -592,12 +597,12 @@ namespace BrireTix.Fluvio.Emitters
                 return m_MaxParticlesTemp;
             }
 
-            // In edit mode the serialized value is written directly. In play mode the change stays
-            // pending until CheckMaxParticles.
+            // In edit mode the serialized value is written directly, and the pending one with it.
+            // In play mode the change stays pending until CheckMaxParticles.
             set
             {
                 if (!Application.isPlaying)
-                    m_MaxParticles = value;
+                    m_MaxParticles = m_MaxParticlesTemp = value;
                 else if (m_MaxParticlesTemp != value)
                 {
                     m_MaxParticlesTemp = value;
