@@ -244,4 +244,48 @@ public class FluidTests
 		Engine.Run(0.5f);
 		Assert.Equal(2, emitter.particleCount);
 	}
+
+	[Fact]
+	public void AttractorsPauseLifeOnlyWhileTheyHoldAParticleAndSpreadTheirPoints()
+	{
+		FluidCubeAttractor attractor = null;
+		Load(Vector3.zero, Vector3.zero, 2, () => attractor = new GameObject("Attractor").AddComponent<FluidCubeAttractor>());
+		emitter.emit = false;
+		emitter.particleLife = 0.3f;
+		emitter.EmitOne(new Vector3(0, 0, 0), Vector3.zero);
+		emitter.EmitOne(new Vector3(0.4f, 0, 0), Vector3.zero);
+		Engine.Run(0.5f);
+		Assert.Equal(2, fluid.activeParticleCount);
+		attractor.transform.position = new Vector3(100, 0, 0);
+		Engine.Run(0.5f);
+		Assert.Equal(0, fluid.activeParticleCount);
+
+		// Detached, it stays so when enabled again.
+		attractor.fluid = null;
+		attractor.enabled = false;
+		attractor.enabled = true;
+		attractor.transform.position = Vector3.zero;
+		emitter.EmitOne(new Vector3(0, 0, 0), Vector3.zero);
+		Engine.Run(0.1f);
+		Assert.Equal(0, attractor.particleCount);
+
+		// A flat box's uniform points still step over it.
+		attractor.maxParticles = 3;
+		attractor.dimensions = new Vector3(0, 1, 1);
+		attractor.spacing = 0.25f;
+		attractor.uniform = true;
+		var table = (Vector3[])typeof(FluidAttractor).GetField("_pointTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(attractor);
+		Assert.Equal(3, table.Distinct().Count());
+
+		// The voxel table holds the mesh only, whatever other colliders lie where it is built.
+		var voxel = new GameObject("Voxel").AddComponent<FluidVoxelAttractor>();
+		voxel.transform.position = new Vector3(5, 0, 0);
+		voxel.sharedMesh = Build.CubeMesh(1);
+		voxel.voxelSize = 0.25f;
+		voxel.maxParticles = 1000;
+		int alone = voxel.GetVoxelCount();
+		new GameObject("Ball").AddComponent<SphereCollider>().radius = 0.3f;
+		voxel.ResetPointTable();
+		Assert.Equal(alone, voxel.GetVoxelCount());
+	}
 }

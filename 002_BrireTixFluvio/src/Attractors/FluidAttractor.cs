@@ -52,16 +52,15 @@ namespace BrireTix.Fluvio.Attractors
         /// </summary>
         internal void UpdateAttractor(ref FluvioTimeStep timeStep)
         {
-            if (!enabled || !gameObject.activeSelf)
+            if (!enabled || !gameObject.activeInHierarchy)
                 return;
 
-            if(!m_PauseParticleLife)
+            // Only pausing turns the flags off, so only then are they restored.
+            if(m_PauseParticleLife)
             for (int i = 0; i < _particleCount; ++i)
             {
                 int proxy = _particles[i]._proxyID;
-                // The bound is checked with > rather than >=, so proxy == Count still reaches the
-                // indexer.
-                if (proxy < 0 || proxy > m_Fluid._particles.Count)
+                if (proxy < 0 || proxy >= m_Fluid._particles.Count)
                 {
                     continue;
                 }
@@ -93,7 +92,7 @@ namespace BrireTix.Fluvio.Attractors
                 var particle = m_Fluid._particles[i];
 
                 // We have maxed out the capacity for this bad boy
-                if (_particleCount > m_MaxParticles)
+                if (_particleCount >= m_MaxParticles)
                     break;
 
                 if (!particle.enabled)
@@ -106,13 +105,12 @@ namespace BrireTix.Fluvio.Attractors
                 if ((cachedTransform.InverseTransformPoint(particle._position) - position).sqrMagnitude > a)
                     continue;
 
-                // With pausing on, a particle has its lifetime timer turned off if some particle
-                // from the last step has a different proxy id, so with two or more previous
-                // particles this always happens.
+                // With pausing on, a particle that was captured in the last step too has its
+                // lifetime timer turned off.
                 if (m_PauseParticleLife)
                     // Compare against attractor particles
                     foreach (var lastParticle in _lastParticles)
-                        if (particle._proxyID != lastParticle._proxyID)
+                        if (particle._proxyID == lastParticle._proxyID)
                         {
                             particle._timed = false;
                             m_Fluid._particles[i] = particle;
@@ -186,7 +184,6 @@ namespace BrireTix.Fluvio.Attractors
         /// </summary>
         public bool fullCapacity
         {
-            // Checked with >= because collection can overshoot the limit by one.
             get { return _particleCount >= m_MaxParticles; }
         }
 
@@ -197,7 +194,7 @@ namespace BrireTix.Fluvio.Attractors
         {
             get { return m_Fluid; }
             // Moving to another fluid unregisters from the old one first. Assigning null
-            // unregisters but leaves m_Fluid set.
+            // unregisters and leaves the attractor without a fluid.
             set
             {
                 if (m_Fluid != null)
@@ -209,8 +206,8 @@ namespace BrireTix.Fluvio.Attractors
                 if (value != null)
                 {
                     _attractorID = value.AddAttractor(this);
-                    m_Fluid = value;
                 }
+                m_Fluid = value;
             }
         }
 

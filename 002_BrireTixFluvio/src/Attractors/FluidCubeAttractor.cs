@@ -71,9 +71,11 @@ namespace BrireTix.Fluvio.Attractors
 				if (m_Uniform)
 				{
 					// Steps are in normalized units. For example, spacing 0.1 with dimension 2
-					// gives a step of 0.05.
+					// gives a step of 0.05. A flat x has one column, so y steps every point.
 					if (m_Dimensions.x != 0)
 						m_X += spacing / m_Dimensions.x;
+					else
+						m_X = 0.5f;
 					if (m_X >= 0.5f)
 					{
 						m_X = -0.5f;

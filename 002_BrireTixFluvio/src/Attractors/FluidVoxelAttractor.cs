@@ -101,13 +101,14 @@ namespace BrireTix.Fluvio.Attractors
 
                         // In shell mode a point is kept only when a surface lies within one voxel
                         // above or below it, so only points near the mesh surface are collected.
+                        // Only hits on the temporary collider count, not other colliders there.
                         if (m_VoxelShell)
                         {
-                            if (Physics.Raycast(curPos, cachedTransform.up, m_VoxelSize, maskLayer))
+                            if (System.Array.Exists(Physics.RaycastAll(curPos, cachedTransform.up, m_VoxelSize, maskLayer), h => h.collider == mCollider))
                             {
                                 add = true;
                             }
-                            else if (Physics.Raycast(curPos + cachedTransform.up.normalized * m_VoxelSize, -cachedTransform.up, m_VoxelSize, maskLayer))
+                            else if (System.Array.Exists(Physics.RaycastAll(curPos + cachedTransform.up.normalized * m_VoxelSize, -cachedTransform.up, m_VoxelSize, maskLayer), h => h.collider == mCollider))
                             {
                                 add = true;
                             }
@@ -126,14 +127,14 @@ namespace BrireTix.Fluvio.Attractors
 
                             for (int i = 0; i < upHits.Length; i++)
                             {
-                                add = !add;
+                                if (upHits[i].collider == mCollider) add = !add;
                             }
 
                             RaycastHit[] downHits = Physics.RaycastAll(curPos + cachedTransform.up.normalized * m_VoxelSize, -cachedTransform.up, m_VoxelSize, maskLayer);
 
                             for (int i = 0; i < downHits.Length; i++)
                             {
-                                add = !add;
+                                if (downHits[i].collider == mCollider) add = !add;
                             }
                         }
 
