@@ -123,10 +123,16 @@ public class FluidTests
 		foreach (var particle in Particles()) Assert.True(particle.position.y < -1f, "y " + particle.position);
 	}
 
+	// The destructor stands away from the origin: its box and the splashes go with it.
 	[Fact]
-	public void ADestructorDespawnsAParticleOutsideItsBoundsAfterItsTime()
+	public void ADestructorDespawnsAParticleOutsideItsBoundsAfterItsTimeWithSplashesAtIt()
 	{
-		Load(Vector3.zero, Vector3.zero, 1, () => fluid.gameObject.AddComponent<BrireTix.Fluvio.Plugins.FluidDestructor>());
+		FluidDestructor destructor = null;
+		Load(Vector3.zero, Vector3.zero, 1, () => destructor = new GameObject("Destructor").AddComponent<FluidDestructor>());
+		destructor.transform.position = new Vector3(-3, 0, 0);
+		ParticleSystem splash = destructor.splashParticleSystem = new GameObject("Splash").AddComponent<ParticleSystem>();
+		destructor.splashEmissionCount = 5;
+		destructor.splashEmissionEllipsoid = Vector3.one * 0.2f;
 		emitter.emit = false;
 		emitter.EmitOne(new Vector3(2, 0, 0), Vector3.zero);
 		Engine.Run(0.05f);
@@ -135,6 +141,16 @@ public class FluidTests
 		Engine.Run(0.1f);
 		Assert.Equal(0, fluid.activeParticleCount);
 		Assert.Equal(0, emitter.particleCount);
+		Assert.NotEmpty(splash.emitted);
+		foreach (Vector3 at in splash.emitted) Assert.True((at - new Vector3(2, 0, 0)).magnitude < 0.5f, "splash " + at);
+
+		// Detached, it leaves the fluid alone, also once enabled again.
+		destructor.fluid = null;
+		destructor.enabled = false;
+		destructor.enabled = true;
+		emitter.EmitOne(new Vector3(2, 0, 0), Vector3.zero);
+		Engine.Run(0.2f);
+		Assert.Equal(1, fluid.activeParticleCount);
 	}
 
 	class Hits : List<int>, IFluidTreeQueryCallback

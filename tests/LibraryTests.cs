@@ -60,6 +60,21 @@ public class LibraryTests {
 			Assert.False(Find<AudioSource>(name).isPlaying, name);
 			Assert.Equal(0f, Find<AudioSource>(name).volume);
 		}
+
+		// The effect turns itself off while no shader fits the LOD, and stays on once enabled where one does.
+		FluidEffect efecto = Find<FluidEffect>("Main Camera");
+		try {
+			Shader.globalMaximumLOD = 100;
+			efecto.enabled = false;
+			efecto.enabled = true;
+			Commands.Run("wait 0.1");
+			Assert.False(efecto.enabled);
+		} finally {
+			Shader.globalMaximumLOD = int.MaxValue;
+		}
+		efecto.enabled = true;
+		Commands.Run("wait 0.1");
+		Assert.True(efecto.enabled);
 	}
 
 	[Fact]

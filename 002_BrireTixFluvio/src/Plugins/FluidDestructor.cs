@@ -46,11 +46,12 @@ namespace BrireTix.Fluvio.Plugins
 		
 		/// <summary>
 		/// Runs after every solver step. Disabled particles are skipped, so a particle already
-		/// despawned is not counted again.
+		/// despawned is not counted again. A destructor detached from its fluid does nothing.
 		/// </summary>
 		private void OnPostSolve(FluvioTimeStep timeStep)
 		{
 			Vector3 particleProposedPosition;
+			if (!fluid) return;
 			
 			for (int index = 0; index < fluid._particles.Count; index++)
 			{
@@ -76,11 +77,13 @@ namespace BrireTix.Fluvio.Plugins
 						for (int jndex = 0; jndex < m_SplashEmissionCount; jndex++)
 						{
 							// A random point in the unit sphere, scaled per axis below, gives an
-							// ellipsoid spread that is also used as the splash direction.
+							// ellipsoid spread that is also used as the splash direction. The
+							// ellipsoid and the offset are vectors: the object's position is no part
+							// of them.
 							Vector3 randomPosition = UnityEngine.Random.insideUnitSphere;
-							Vector3 ellipsoidMultiplier = cachedTransform.TransformPoint(m_SplashEmissionEllipsoid);
+							Vector3 ellipsoidMultiplier = cachedTransform.TransformVector(m_SplashEmissionEllipsoid);
 							randomPosition.Set(randomPosition.x * ellipsoidMultiplier.x,randomPosition.y * ellipsoidMultiplier.y,randomPosition.z * ellipsoidMultiplier.z);
-							particleProposedPosition = particle._position + cachedTransform.TransformPoint(m_SplashEmissionOffset);
+							particleProposedPosition = particle._position + cachedTransform.TransformVector(m_SplashEmissionOffset);
 							
 							m_SplashParticleSystem.Emit(particleProposedPosition + randomPosition, randomPosition * m_SplashParticleSystem.startSpeed, m_SplashParticleSystem.startSize, m_SplashParticleSystem.startLifetime, m_SplashParticleSystem.startColor);
 						}

@@ -705,6 +705,8 @@ namespace BrireTix.Fluvio.Plugins
 				m_ReplaceShader = null;
 				m_OriginalShader = null;
 			}
+			// A disable from an earlier reset is dropped; the checks below set it again if needed.
+			m_Disable = false;
 			
 			if(fluid.sharedMaterial != null)
 			{

@@ -27,13 +27,12 @@ namespace BrireTix.Fluvio.Plugins
 					m_Fluid.RemovePlugin(this);
 					_pluginID = -1;
 				}
-				// Assigning null detaches only: m_Fluid keeps the old reference while _pluginID
-				// stays -1.
+				// Assigning null detaches and leaves the plugin without a fluid.
 				if(value != null)
 				{
 					_pluginID = value.AddPlugin(this);
-					m_Fluid = value;
 				}
+				m_Fluid = value;
 			}
 		}
 		

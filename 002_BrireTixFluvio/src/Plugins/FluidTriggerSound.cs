@@ -143,8 +143,9 @@ namespace BrireTix.Fluvio.Plugins
 		/// </summary>
 		private void OnPostSolve(FluvioTimeStep timeStep)
 		{
-			// Test if particles are in bounds, excluding disabled particles
+			// Test if particles are in bounds, excluding disabled particles; none once detached
 			m_TriggerCount = 0;
+			if (!fluid) return;
 			FluidParticle particle;
 			for (int i = 0; i < fluid._particles.Count; i++)
 			{
@@ -178,7 +179,7 @@ namespace BrireTix.Fluvio.Plugins
 		protected override void OnDestroy()
 		{
 			// Unsubscribe so the fluid no longer calls back into this destroyed plugin.
-			fluid.OnPostSolve -= OnPostSolve;
+			if (fluid) fluid.OnPostSolve -= OnPostSolve;
 			base.OnDestroy();
 		}
 		
