@@ -8,8 +8,8 @@ public class CrearOtroFluid : MonoBehaviour {
 	private int contador;
     private int contadorParticulas;
     private int contadorEnMomento;
-    private int a;
-    private int b;
+    private int framesDeEspera;
+    private int emision;
 
     private bool timeOut = false;
     private float timeOutCount = 0f;
@@ -51,8 +51,8 @@ public class CrearOtroFluid : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-        a=20;
-        b=2;
+        framesDeEspera=20;
+        emision=2;
 
         timeOut = false;
 	}
@@ -67,9 +67,9 @@ public class CrearOtroFluid : MonoBehaviour {
 		contador++;
         // Twenty frames after the last counted entry, the second fluid emits as many particles as
         // entered, two at a time.
-        if (contador == contadorEnMomento + (a))
+        if (contador == contadorEnMomento + framesDeEspera)
         {
-            fluid3.emitters[0].emission = b;
+            fluid3.emitters[0].emission = emision;
             fluid3.emitters[0].maxParticles = contadorParticulas;
             fluid3.emitters[0].emit = true;
         }
