@@ -143,8 +143,8 @@ public class ControladorTouch : MonoBehaviour {
                         if (GameController.instance.nivelEscogido == 6)
                         {
                             // Level 6 scales the same bar travel so full zoom out reaches yVar.
-                            float a = (yVar - 4) / 1.5f;
-                            Camera.main.orthographicSize = 4 + (-barritaZoom.position.x + 11.8f) * a;
+                            float factor = (yVar - 4) / 1.5f;
+                            Camera.main.orthographicSize = 4 + (-barritaZoom.position.x + 11.8f) * factor;
                         }
                         else
                         {
@@ -189,8 +189,8 @@ public class ControladorTouch : MonoBehaviour {
 						barritaZoom.position = new Vector3(Mathf.Clamp(posx.x, 10.3f, 11.8f), barritaZoom.position.y, barritaZoom.position.z);
                         if (GameController.instance.nivelEscogido == 6)
                         {
-                            float b = (yVar - 4) / 1.5f;
-                            Camera.main.orthographicSize = 4 + (-barritaZoom.position.x + 11.8f) * b;
+                            float factor = (yVar - 4) / 1.5f;
+                            Camera.main.orthographicSize = 4 + (-barritaZoom.position.x + 11.8f) * factor;
                         }
                         else
                         {
