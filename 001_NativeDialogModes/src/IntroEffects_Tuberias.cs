@@ -316,7 +316,7 @@ public class IntroEffects_Tuberias : MonoBehaviour
 	/// <param name="v_destination">V_destination.</param>
 	private void SetDestination (Vector3 v_destination)
 	{
-		this.destination = (Vector3Object)v_destination;
+		this.destination = v_destination;
 	}
 
 	/// <summary>
@@ -402,11 +402,11 @@ public class IntroEffects_Tuberias : MonoBehaviour
 			{
 				this.transformRelativeDirection = this.myTransform.TransformDirection(smoothEaseArgs.direction).normalized;
 
-				this.destination = (Vector3Object)(this.myTransform.position + (this.transformRelativeDirection * smoothEaseArgs.easeLength));
+				this.destination = this.myTransform.position + (this.transformRelativeDirection * smoothEaseArgs.easeLength);
 			}
 			else // Global direction is used.
 			{
-				this.destination = (Vector3Object)(this.myTransform.position + (smoothEaseArgs.direction.normalized * smoothEaseArgs.easeLength));
+				this.destination = this.myTransform.position + (smoothEaseArgs.direction.normalized * smoothEaseArgs.easeLength);
 			}
 		}
 		else // Calculate other destination.
@@ -415,11 +415,11 @@ public class IntroEffects_Tuberias : MonoBehaviour
 			{
 				this.transformRelativeDirection = this.myTransform.TransformDirection(smoothEaseArgs.direction).normalized;
 				
-				this.destination = (Vector3Object)(Vector3Object.ToVector3(this.destination) + (this.transformRelativeDirection * smoothEaseArgs.easeLength));
+				this.destination = Vector3Object.ToVector3(this.destination) + (this.transformRelativeDirection * smoothEaseArgs.easeLength);
 			}
 			else
 			{ // Global direction is used.
-				this.destination = (Vector3Object)(Vector3Object.ToVector3(this.destination) + (smoothEaseArgs.direction.normalized * smoothEaseArgs.easeLength));
+				this.destination = Vector3Object.ToVector3(this.destination) + (smoothEaseArgs.direction.normalized * smoothEaseArgs.easeLength);
 			}
 		}
 		// Add the delegate.
@@ -595,11 +595,11 @@ public class IntroEffects_Tuberias : MonoBehaviour
 			{
 				this.transformRelativeDirection = this.myTransform.TransformDirection(accelerationEaseArgs.direction).normalized;
 				
-				this.destination = (Vector3Object)(this.myTransform.position + (this.transformRelativeDirection * accelerationEaseArgs.easeLength));
+				this.destination = this.myTransform.position + (this.transformRelativeDirection * accelerationEaseArgs.easeLength);
 			}
 			else // Global direction is used.
 			{
-				this.destination = (Vector3Object)(this.myTransform.position + (accelerationEaseArgs.direction.normalized * accelerationEaseArgs.easeLength));
+				this.destination = this.myTransform.position + (accelerationEaseArgs.direction.normalized * accelerationEaseArgs.easeLength);
 			}
 		}
 		else // Calculate other destination.
@@ -609,12 +609,12 @@ public class IntroEffects_Tuberias : MonoBehaviour
 				this.transformRelativeDirection = this.myTransform.TransformDirection(accelerationEaseArgs.direction).normalized;
 
 				print (this.name + ", " + Vector3Object.ToVector3(this.destination) + ", " + this.transformRelativeDirection + ", " + accelerationEaseArgs.easeLength);
-				this.destination = (Vector3Object)(Vector3Object.ToVector3(this.destination) + (this.transformRelativeDirection * accelerationEaseArgs.easeLength));
+				this.destination = Vector3Object.ToVector3(this.destination) + (this.transformRelativeDirection * accelerationEaseArgs.easeLength);
 				print (this.name + ", " + Vector3Object.ToVector3(this.destination));
 			}
 			else
 			{ // Global direction is used.
-				this.destination = (Vector3Object)(Vector3Object.ToVector3(this.destination) + (accelerationEaseArgs.direction.normalized * accelerationEaseArgs.easeLength));
+				this.destination = Vector3Object.ToVector3(this.destination) + (accelerationEaseArgs.direction.normalized * accelerationEaseArgs.easeLength);
 			}
 		}
 		
