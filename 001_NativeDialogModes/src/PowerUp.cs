@@ -153,40 +153,40 @@ public class PowerUp
 	/// </summary>
 	float CoolDownTime(int powerUpID)
     { 
-        float degree=0; 
+        float coolDown=0; 
         switch (powerUpID)
         { 
         case 0:
-            degree = 11.0f;
+            coolDown = 11.0f;
             break; 
         case 3:
-            degree = 5.5f;
+            coolDown = 5.5f;
             break;  
         case 4:
-            degree = 11.0f;
+            coolDown = 11.0f;
             break;   
         case 6:
-            degree = 11.0f;
+            coolDown = 11.0f;
             break; 
         case 9 :
-            degree = 11.0f;
+            coolDown = 11.0f;
             break; 
         case 12:
-            degree = 8.5f;
+            coolDown = 8.5f;
             break;
         case 13:
-            degree = 16.5f;
+            coolDown = 16.5f;
             break;
        case 14:
-            degree = 13.3f;
+            coolDown = 13.3f;
             break; 
         default: 
             // Linear in weight. For ID 1 (weight 12): 0.8244*12 - 1.0496 = 8.8432. For ID 2
             // (weight 2): 0.5992. IDs outside 0-14 throw here.
-            degree = 0.8244f * powerUpWeights[powerUpID] - 1.0496f;
+            coolDown = 0.8244f * powerUpWeights[powerUpID] - 1.0496f;
             break;
         }
-        return degree; 
+        return coolDown; 
     }
 
 }
