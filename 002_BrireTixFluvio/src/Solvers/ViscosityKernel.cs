@@ -37,14 +37,13 @@ namespace BrireTix.Fluvio.Solvers
 			// coincide.
 			if (distanceSqr < _minKernelSize) distanceSqr = _minKernelSize;
 
-			// This holds the distance r itself, not its inverse.
-			var invDistance = Mathf.Sqrt(distanceSqr);
+			var r = Mathf.Sqrt(distanceSqr);
 
 			// Pre-compute the power 3
-			var invDistance3 = invDistance * invDistance * invDistance;
+			var r3 = r * r * r;
 
 			// w(r) = e * (-r^3 / (2 * h^3) + r^2 / h^2 + h / (2 * r) - 1)
-			return _factor * (-invDistance3 / (2 * _kernelSize3) + distanceSqr / _kernelSizeSq + _kernelSize / (2 * invDistance) - 1);
+			return _factor * (-r3 / (2 * _kernelSize3) + distanceSqr / _kernelSizeSq + _kernelSize / (2 * r) - 1);
 		}
 
 		/// <summary>
@@ -58,13 +57,13 @@ namespace BrireTix.Fluvio.Solvers
 
 			if (distanceSqr < _minKernelSize) distanceSqr = _minKernelSize;
 
-			var invDistance = Mathf.Sqrt(distanceSqr);
-			var invDistance3 = invDistance * invDistance * invDistance;
+			var r = Mathf.Sqrt(distanceSqr);
+			var r3 = r * r * r;
 
 			//∇w(r) = e * (-3 * r / (2 * h^3) + 2 / h^2 - h / (2 * r^3))
-			var scalarFactor = _factor * (-3.0f * invDistance / (2 * _kernelSize3) +
+			var scalarFactor = _factor * (-3.0f * r / (2 * _kernelSize3) +
 			                              2.0f / _kernelSizeSq -
-			                              _kernelSize / (2 * invDistance3));
+			                              _kernelSize / (2 * r3));
 			// Grad = scalarFactor * distance
 			return new Vector3(distance.x * scalarFactor, distance.y * scalarFactor, distance.z * scalarFactor);
 		}
@@ -80,9 +79,9 @@ namespace BrireTix.Fluvio.Solvers
 
 			if (distanceSqr < _minKernelSize) distanceSqr = _minKernelSize;
 
-			var invDistance = Mathf.Sqrt(distanceSqr);
+			var r = Mathf.Sqrt(distanceSqr);
 			// ∇²w(r) = 45 / (π * h^6) * (h - r)
-			return _factor * (6.0f / _kernelSize3) * (_kernelSize - invDistance);
+			return _factor * (6.0f / _kernelSize3) * (_kernelSize - r);
 		}
 	}
 }
