@@ -481,18 +481,18 @@ namespace BrireTix.Fluvio.Solvers
                         continue;
 
                     dV = neighbor._position - particle._position;
-                    float distance = dV.sqrMagnitude;
+                    float distanceSq = dV.sqrMagnitude;
 
                     // break up slush
-                    if (distance < m_MinDistanceSq)
+                    if (distanceSq < m_MinDistanceSq)
                     {
                         // Below this squared distance the direction between the two particles
                         // can't be computed reliably, and dividing by d could blow up. Such pairs
                         // take the fixed nudge below instead.
-                        if (distance > 1e-05f)
+                        if (distanceSq > 1e-05f)
                         {
                             // particles touch! collision!
-                            float d = Mathf.Sqrt(distance);
+                            float d = Mathf.Sqrt(distanceSq);
                             // The offset is half of the gap to m_MinDistance along the separation,
                             // so each particle moves half. For example, with m_MinDistance 0.5 and
                             // d 0.3, dV scales to 0.5 * (0.3 - 0.5) / 0.3, about -0.333 of the
