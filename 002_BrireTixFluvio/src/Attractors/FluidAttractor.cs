@@ -85,7 +85,7 @@ namespace BrireTix.Fluvio.Attractors
             var position = cachedTransform.InverseTransformPoint(GetAttractorCenter());
 
             // Squared radius so the range check avoids a square root; the default 10 gives 100.
-            var a = m_MaxParticleDistance * m_MaxParticleDistance;
+            var maxDistanceSq = m_MaxParticleDistance * m_MaxParticleDistance;
             // Loop through every particle on the fluid
             for (int i = 0; i < m_Fluid._particles.Count; i++)
             {
@@ -102,7 +102,7 @@ namespace BrireTix.Fluvio.Attractors
 
                 // Both points are taken into the attractor's local space, so a scaled transform
                 // changes the effective radius.
-                if ((cachedTransform.InverseTransformPoint(particle._position) - position).sqrMagnitude > a)
+                if ((cachedTransform.InverseTransformPoint(particle._position) - position).sqrMagnitude > maxDistanceSq)
                     continue;
 
                 // With pausing on, a particle that was captured in the last step too has its
@@ -247,13 +247,13 @@ namespace BrireTix.Fluvio.Attractors
         {
             if (particles == null) throw new ArgumentNullException(nameof(particles));
 
-            var durationToIterate = Mathf.Min(_particleCount, particles.Length);
-            for (int i = 0; i < durationToIterate; ++i)
+            var count = Mathf.Min(_particleCount, particles.Length);
+            for (int i = 0; i < count; ++i)
             {
                 particles[i] = _particles[i];
             }
 
-            return durationToIterate;
+            return count;
         }
 
         /// <summary>

@@ -51,10 +51,10 @@ namespace BrireTix.Fluvio.Attractors
             // A temporary collider is needed because the raycasts can only hit colliders;
             // FinishCalc removes it. Its trigger flag is set on the component, and whether the
             // queries hit triggers is left to the physics settings.
-            var mCollider = gameObject.AddComponent<MeshCollider>();
-            mCollider.isTrigger = true;
-            mCollider.sharedMesh = sharedMesh;
-            var mesh = mCollider.sharedMesh;
+            var meshCollider = gameObject.AddComponent<MeshCollider>();
+            meshCollider.isTrigger = true;
+            meshCollider.sharedMesh = sharedMesh;
+            var mesh = meshCollider.sharedMesh;
             mesh.RecalculateBounds();
 
             // Do a voxellising pass
@@ -95,7 +95,7 @@ namespace BrireTix.Fluvio.Attractors
                         // all, which is already past the default 10000.
                         if (totalIterationCount >= m_MaxIterations || pointList.Count >= maxParticles)
                         {
-                            FinishCalc(pointList, mCollider, m_OldParent, m_OldPosition, m_OldRotation, m_OldScale);
+                            FinishCalc(pointList, meshCollider, m_OldParent, m_OldPosition, m_OldRotation, m_OldScale);
                             return;
                         }
 
@@ -104,11 +104,11 @@ namespace BrireTix.Fluvio.Attractors
                         // Only hits on the temporary collider count, not other colliders there.
                         if (m_VoxelShell)
                         {
-                            if (System.Array.Exists(Physics.RaycastAll(curPos, cachedTransform.up, m_VoxelSize, maskLayer), h => h.collider == mCollider))
+                            if (System.Array.Exists(Physics.RaycastAll(curPos, cachedTransform.up, m_VoxelSize, maskLayer), h => h.collider == meshCollider))
                             {
                                 add = true;
                             }
-                            else if (System.Array.Exists(Physics.RaycastAll(curPos + cachedTransform.up.normalized * m_VoxelSize, -cachedTransform.up, m_VoxelSize, maskLayer), h => h.collider == mCollider))
+                            else if (System.Array.Exists(Physics.RaycastAll(curPos + cachedTransform.up.normalized * m_VoxelSize, -cachedTransform.up, m_VoxelSize, maskLayer), h => h.collider == meshCollider))
                             {
                                 add = true;
                             }
@@ -127,14 +127,14 @@ namespace BrireTix.Fluvio.Attractors
 
                             for (int i = 0; i < upHits.Length; i++)
                             {
-                                if (upHits[i].collider == mCollider) add = !add;
+                                if (upHits[i].collider == meshCollider) add = !add;
                             }
 
                             RaycastHit[] downHits = Physics.RaycastAll(curPos + cachedTransform.up.normalized * m_VoxelSize, -cachedTransform.up, m_VoxelSize, maskLayer);
 
                             for (int i = 0; i < downHits.Length; i++)
                             {
-                                if (downHits[i].collider == mCollider) add = !add;
+                                if (downHits[i].collider == meshCollider) add = !add;
                             }
                         }
 
@@ -154,14 +154,14 @@ namespace BrireTix.Fluvio.Attractors
                 curCount = 0f;
             }
 
-            FinishCalc(pointList, mCollider, m_OldParent, m_OldPosition, m_OldRotation, m_OldScale);
+            FinishCalc(pointList, meshCollider, m_OldParent, m_OldPosition, m_OldRotation, m_OldScale);
         }
 
         /// <summary>
         /// An empty or null list leaves _pointTable null rather than empty, and the gizmo and count
         /// code check for null. The collider is destroyed before the transform is restored.
         /// </summary>
-        private void FinishCalc(List<Vector3> pointList, MeshCollider mC, Transform oldParent, Vector3 oldPosition, Quaternion oldRotation, Vector3 oldScale)
+        private void FinishCalc(List<Vector3> pointList, MeshCollider meshCollider, Transform oldParent, Vector3 oldPosition, Quaternion oldRotation, Vector3 oldScale)
         {
             if (pointList != null)
             {
@@ -181,7 +181,7 @@ namespace BrireTix.Fluvio.Attractors
 
             // DestroyImmediate is used rather than Destroy, so the collider is removed within this
             // call.
-            DestroyImmediate(mC);
+            DestroyImmediate(meshCollider);
 
             cachedTransform.parent = oldParent;
             cachedTransform.position = oldPosition;
