@@ -1,14 +1,14 @@
 using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using FluvioDocumentation = BrireTix.FluvioInternal.FluvioDocumentationName;
+using BrireTix.FluvioInternal;
 
 namespace BrireTix.Fluvio.Attractors
 {
     /// <summary>
     /// Provides a facility for simulating many fluids attracting to a line
     /// </summary>
-    [FluvioDocumentation("BrireTix.Fluvio.Attractors.FluidLineAttractor")]
+    [FluvioDocumentationName("BrireTix.Fluvio.Attractors.FluidLineAttractor")]
     [AddComponentMenu("Fluvio/Attractors/Line Attractor")]
     public sealed class FluidLineAttractor : FluidAttractor
     {
