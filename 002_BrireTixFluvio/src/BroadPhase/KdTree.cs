@@ -322,12 +322,12 @@ namespace BrireTix.Fluvio.BroadPhase
 
             maxSqrDist = Mathf.Min(maxSqrDist, newSqrDist);
 
-            Vector3 closestPointNearHr = farHr2.Closest(position);
+            Vector3 closestPointFarHr = farHr2.Closest(position);
 
             // The far region is tested by the distance from the query to its closest point; if it
             // is at least sqrt(maxSqrDist) away, neither the far subtree nor this node's own point
             // in the region is considered.
-            if (Vector3.Distance(closestPointNearHr, position) < Mathf.Sqrt(maxSqrDist))
+            if (Vector3.Distance(closestPointFarHr, position) < Mathf.Sqrt(maxSqrDist))
             {
                 // maxSqrDist is both the caller's limit and, once the list is full, its farthest
                 // entry; a full list gives that entry up for this nearer node.
@@ -379,30 +379,30 @@ namespace BrireTix.Fluvio.BroadPhase
         {
             int count = 0;
 
-            Vector3 pivoter = center;
-            Vector3 pivotter = Vector3.zero;
+            Vector3 slabCenter = center;
+            Vector3 slabSize = Vector3.zero;
             switch (axis)
             {
                 case 0:
-                    pivoter.x = pivot.x;
-                    pivotter.y = distance;
-                    pivotter.z = distance;
+                    slabCenter.x = pivot.x;
+                    slabSize.y = distance;
+                    slabSize.z = distance;
                     break;
                 case 1:
-                    pivoter.y = pivot.y;
-                    pivotter.x = distance;
-                    pivotter.z = distance;
+                    slabCenter.y = pivot.y;
+                    slabSize.x = distance;
+                    slabSize.z = distance;
                     break;
                 case 2:
-                    pivoter.z = pivot.z;
-                    pivotter.x = distance;
-                    pivotter.y = distance;
+                    slabCenter.z = pivot.z;
+                    slabSize.x = distance;
+                    slabSize.y = distance;
                     break;
             }
 
             // Unity Bounds takes a size, so the slab is zero-thick on the split axis and spans
             // distance on the other two axes.
-            Bounds tb = new Bounds(pivoter, pivotter);
+            Bounds tb = new Bounds(slabCenter, slabSize);
 
             bool frustumTest = GeometryUtility.TestPlanesAABB(frustum, tb);
 
