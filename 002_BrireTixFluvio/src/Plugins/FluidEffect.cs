@@ -443,7 +443,7 @@ namespace BrireTix.Fluvio.Plugins
 			m_FluidCamera.RenderWithShader(m_ReplaceShader, "Fluvio");
 			
 			// Converts the platform's texel offset into pixel units for the composite taps.
-			Vector2 cST = Vector2.Scale(source.GetTexelOffset(), new Vector2(source.width, source.height));
+			Vector2 texelOffset = Vector2.Scale(source.GetTexelOffset(), new Vector2(source.width, source.height));
 			
 			// The check uses only the end settings: a blend between the two can still truncate to
 			// zero blur passes.
@@ -453,11 +453,11 @@ namespace BrireTix.Fluvio.Plugins
 				
 				// The fluid is composited into source in place; source is then copied to
 				// destination.
-				Graphics.BlitMultiTap (m_ParticlesRT2, source, _material, cST);
+				Graphics.BlitMultiTap (m_ParticlesRT2, source, _material, texelOffset);
 			}
 			else
 			{
-				Graphics.BlitMultiTap (m_ParticlesRT, source, _material, cST);
+				Graphics.BlitMultiTap (m_ParticlesRT, source, _material, texelOffset);
 			}
 			
 			RenderTexture.ReleaseTemporary(m_ParticlesRT);
