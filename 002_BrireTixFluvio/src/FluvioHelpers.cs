@@ -105,9 +105,7 @@ namespace BrireTix.Fluvio
 			if (fluid) obj.fluid = fluid;
 			else
 			{
-				var t = baseObj.cachedTransform;
-				
-				fluid = GetComponentUpwards<Fluid>(t);
+				fluid = GetComponentUpwards<Fluid>(baseObj.cachedTransform);
 				
 				if (fluid)
 				{

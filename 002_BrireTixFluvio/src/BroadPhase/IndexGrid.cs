@@ -185,15 +185,12 @@ namespace BrireTix.Fluvio.BroadPhase
 		/// </summary>
 		public int DrawDebug(Plane[] frustrum, Material material, Color color, FluidAxes axes, Vector3 position)
 		{
-			var pos = position;
-
-
 			material.SetPass(0);
 
 			GL.Color(color);
 			GL.Begin(GL.LINES);
 
-			var count = Draw(frustrum, axes, ref pos);
+			var count = Draw(frustrum, axes, ref position);
 
 			GL.End();
 
