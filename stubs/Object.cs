@@ -364,6 +364,8 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { LinuxPlayer, IPhonePlayer }
 
+	public enum iPhoneGeneration { }
+
 	public sealed class AddComponentMenu : Attribute
 	{
 		public AddComponentMenu(string menuName) { }

@@ -45,8 +45,8 @@ namespace BrireTix.Fluvio.Profiles
         }
 
         [SerializeField]
-        private PhoneGeneration m_iPhoneGeneration;
-        public PhoneGeneration iPhoneGeneration
+        private iPhoneGeneration m_iPhoneGeneration;
+        public iPhoneGeneration iPhoneGeneration
         {
             get { return m_iPhoneGeneration; }
             set { m_iPhoneGeneration = value; }
